@@ -1,0 +1,11 @@
+using System.Data.SQLite;
+
+namespace WiDataCache
+{
+    /// <summary>
+    /// This class has no members.
+    /// </summary>
+    class SqlHelper
+    {
+    }
+}

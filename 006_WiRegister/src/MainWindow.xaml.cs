@@ -1,0 +1,51 @@
+using System;
+using System.Windows;
+using System.Windows.Media;
+using System.Windows.Input;
+
+
+namespace WiRegister {
+    /// <summary>
+    /// MainWindow.xaml 的交互逻辑
+    /// </summary>
+    public partial class MainWindow : Window {
+        public MainWindow() {
+            InitializeComponent();
+            DataContext = new CRegister();
+        }
+
+        public CRegister MyRegister {
+            get {
+                // This casts DataContext, so DataContext must stay a CRegister.
+                return (CRegister)DataContext;
+            }
+        }
+        private void Window_Initialized(object sender, EventArgs e) {
+            MyRegister.AutoDeviceID();
+        }
+
+        private void btnModify_Click(object sender, RoutedEventArgs e) {
+            txtSN.IsEnabled = true;
+            txtSN.Focus();
+            txtSN.Cursor = Cursors.IBeam;
+        }
+
+        public void UpdateWindow(bool bLicInstalled) {
+
+            // Only the installed case changes the window; false leaves the submit button as it is.
+            if(bLicInstalled) {
+                // cannot setup again
+                txtResult.Content = Resource.ReadString("ResultReRegBtype");
+                txtResult.Foreground = Brushes.Red;
+                txtResult.Visibility = Visibility.Visible;
+                btnSubmit.IsEnabled = false;
+            }
+        }
+        private void Window_ContentRendered(object sender, EventArgs e) {
+            // This runs after the first render so the window is already visible, with Verify
+            // before OnLoadData.
+            MyRegister.Verify();
+            MyRegister.OnLoadData();
+        }
+    }
+}
