@@ -138,6 +138,8 @@ namespace LanvaTo.Views.Score
             this.gridView.SelectedItem = stu;
            
             CDataProvider.ModifyStudentScore(stu, 1);
+            // The sort key nScore raises no change notice, so the order is refreshed here.
+            CollectionViewSource.GetDefaultView(gridView.ItemsSource).Refresh();
         }
 
         private void idBtnMinus_Click(object sender, RoutedEventArgs e)
@@ -147,6 +149,8 @@ namespace LanvaTo.Views.Score
             this.gridView.SelectedItem = stu;
 
             CDataProvider.ModifyStudentScore(stu, -1);
+            // The sort key nScore raises no change notice, so the order is refreshed here.
+            CollectionViewSource.GetDefaultView(gridView.ItemsSource).Refresh();
         }
 
   
