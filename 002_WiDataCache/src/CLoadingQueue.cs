@@ -76,6 +76,24 @@ namespace WiDataCache
     }
 
     /// <summary>
+    /// Progress and completion of one transfer: bytes sent or received so far, the total, and a CErrorCode.
+    /// </summary>
+    public delegate void LoadingCallBack(object obj, long bytes, long totalBytes, string code);
+
+    public delegate void CLoadingEventHandler<T>(object sender, CLoadingEventArgs<T> e);
+
+    /// <summary>
+    /// DCFileBase.FileStatus: 0 queued, 1 downloading, 2 done, 3 failed.
+    /// </summary>
+    public enum FileStatusEnum
+    {
+        Queued = 0,
+        Downloading = 1,
+        Initialized = 2,
+        Error = 3
+    }
+
+    /// <summary>
     /// 文件下载器
     /// </summary>
     public static class CDownLoadQueue

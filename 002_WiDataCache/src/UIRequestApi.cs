@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using System.IO;
+using System.IO.Compression;
 using System.Xml.Linq;
 using WiLogWriter;
 
