@@ -11,7 +11,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Input;
 using IxvoZo.Modules.Classes;
 using System.Runtime.InteropServices;
-using IxvoZo.Modules.Classes.CustomEvent;
+using static IxvoZo.Modules.Classes.CustomEvent;
 using System.Windows.Interop;
 
 namespace IxvoZo

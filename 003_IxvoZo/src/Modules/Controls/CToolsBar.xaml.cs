@@ -204,6 +204,7 @@ namespace IxvoZo.Modules.Controls
         /// </summary>
         public void removePopWin()
         {
+            removeCurrentObject();
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 
 using IxvoZo.Modules.Classes;
-using IxvoZo.Modules.Classes.CustomEvent;
+using static IxvoZo.Modules.Classes.CustomEvent;
 
 namespace IxvoZo.Modules.Controls {
     /// <summary>
