@@ -102,6 +102,7 @@ namespace LanvaTo
                 {//檢查註冊資訊的合法性。
                     CommonData.bShowAlert = false;
                     App.Current.Shutdown();
+                    return;
                 }
             }
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Media;
 using Microsoft.Win32;
 using System.Windows.Threading;
-using LanvaTo.Entity;
 
 namespace LanvaTo.Classes
 {
