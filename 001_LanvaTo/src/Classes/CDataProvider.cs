@@ -666,7 +666,7 @@ namespace LanvaTo.Classes
                 XmlElement name = doc.CreateElement("name");
                 name.InnerText = si.Name;
 
-                XmlElement uri = doc.CreateElement("uri");
+                XmlElement uri = doc.CreateElement("url");
                 uri.InnerText = si.HeadURL;
 
                 item.AppendChild(id);
@@ -697,7 +697,7 @@ namespace LanvaTo.Classes
                 XmlElement name = doc.CreateElement("name");
                 name.InnerText = (i + 1).ToString();
 
-                XmlElement uri = doc.CreateElement("uri");
+                XmlElement uri = doc.CreateElement("url");
                 uri.InnerText = "";
 
                 item.AppendChild(id);
