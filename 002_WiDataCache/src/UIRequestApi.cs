@@ -221,6 +221,8 @@ namespace WiDataCache
                         strResult = FormatReturnXML("2", "");
                     }
                 }
+                else
+                { strResult = strXml; }
             }
             catch (Exception err)
             {
@@ -965,7 +967,7 @@ namespace WiDataCache
             System.Collections.Specialized.NameValueCollection paramcollection = new System.Collections.Specialized.NameValueCollection();
             paramcollection.Add("type", type.ToString());
             paramcollection.Add("publish", publish.ToString());
-            paramcollection.Add("classtime", DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"));
+            paramcollection.Add("classtime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
             paramcollection.Add("classinfo", classInfo);
 
             DCPostFileCollection fileCollection = new DCPostFileCollection();
@@ -1006,7 +1008,7 @@ namespace WiDataCache
             System.Collections.Specialized.NameValueCollection paramcollection = new System.Collections.Specialized.NameValueCollection();
             paramcollection.Add("type", type.ToString());
             paramcollection.Add("publish", publish.ToString());
-            paramcollection.Add("classtime", DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"));
+            paramcollection.Add("classtime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
             paramcollection.Add("classinfo", classInfo);
 
             CUpLoadQueue.Queue(new UploadParam

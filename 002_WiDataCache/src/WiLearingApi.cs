@@ -100,6 +100,11 @@ namespace WiDataCache
                 // caller.
                 strContent = CreatErrorDesc("10003", "");
             }
+            catch (XmlException e)
+            {
+                WriterLogs.WriteLogToTxt("DoHttpRequest", "WiDataCache", "WiLearningApi", 1, e.Message);
+                strContent = CreatErrorDesc("10005", "");
+            }
             finally
             {
                 if (httpResponse != null)
