@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using System.IO;
+using System.IO.Compression;
 using System.Xml.Linq;
 using WiLogWriter;
 
@@ -220,6 +221,8 @@ namespace WiDataCache
                         strResult = FormatReturnXML("2", "");
                     }
                 }
+                else
+                { strResult = strXml; }
             }
             catch (Exception err)
             {
@@ -964,7 +967,7 @@ namespace WiDataCache
             System.Collections.Specialized.NameValueCollection paramcollection = new System.Collections.Specialized.NameValueCollection();
             paramcollection.Add("type", type.ToString());
             paramcollection.Add("publish", publish.ToString());
-            paramcollection.Add("classtime", DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"));
+            paramcollection.Add("classtime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
             paramcollection.Add("classinfo", classInfo);
 
             DCPostFileCollection fileCollection = new DCPostFileCollection();
@@ -1005,7 +1008,7 @@ namespace WiDataCache
             System.Collections.Specialized.NameValueCollection paramcollection = new System.Collections.Specialized.NameValueCollection();
             paramcollection.Add("type", type.ToString());
             paramcollection.Add("publish", publish.ToString());
-            paramcollection.Add("classtime", DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss"));
+            paramcollection.Add("classtime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
             paramcollection.Add("classinfo", classInfo);
 
             CUpLoadQueue.Queue(new UploadParam
