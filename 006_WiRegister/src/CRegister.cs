@@ -16,9 +16,26 @@ namespace WiRegister
         public string strAPName;
         public string strVersion;
         public string strSN;
+        public string strDeviceID;
 
         public CRegister()
         {
+        }
+
+        /// <summary>
+        /// Reads this machine's ID: the network card MACs that DoRegister sends with the serial.
+        /// </summary>
+        public void AutoDeviceID()
+        {
+            strDeviceID = GetNetCardMAC();
+        }
+
+        /// <summary>
+        /// True when a licence is already installed, i.e. WiRegister.wrf lies beside the program.
+        /// </summary>
+        public bool Verify()
+        {
+            return File.Exists(AppDomain.CurrentDomain.BaseDirectory + "WiRegister.wrf");
         }
 
         /// <summary>

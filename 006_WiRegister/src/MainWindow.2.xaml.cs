@@ -17,9 +17,11 @@ namespace WiRegister
         public CRegister reg;
         public MainWindow()
         {
+            // Window_Initialized runs inside InitializeComponent and reads DataContext.
+            reg = new CRegister();
+            DataContext = reg;
             InitializeComponent();
 
-            reg = new CRegister();
             // The result of Initial is ignored. With no product file, both text boxes show empty.
             reg.Initial();
             txtProductName.Text = reg.strAPName;

@@ -9,11 +9,6 @@ namespace WiRegister {
     /// MainWindow.xaml 的交互逻辑
     /// </summary>
     public partial class MainWindow : Window {
-        public MainWindow() {
-            InitializeComponent();
-            DataContext = new CRegister();
-        }
-
         public CRegister MyRegister {
             get {
                 // This casts DataContext, so DataContext must stay a CRegister.
@@ -25,9 +20,9 @@ namespace WiRegister {
         }
 
         private void btnModify_Click(object sender, RoutedEventArgs e) {
-            txtSN.IsEnabled = true;
-            txtSN.Focus();
-            txtSN.Cursor = Cursors.IBeam;
+            txtSerialNo.IsEnabled = true;
+            txtSerialNo.Focus();
+            txtSerialNo.Cursor = Cursors.IBeam;
         }
 
         public void UpdateWindow(bool bLicInstalled) {
@@ -38,14 +33,14 @@ namespace WiRegister {
                 txtResult.Content = Resource.ReadString("ResultReRegBtype");
                 txtResult.Foreground = Brushes.Red;
                 txtResult.Visibility = Visibility.Visible;
-                btnSubmit.IsEnabled = false;
+                idRegister.IsEnabled = false;
             }
         }
         private void Window_ContentRendered(object sender, EventArgs e) {
             // This runs after the first render so the window is already visible, with Verify
-            // before OnLoadData.
-            MyRegister.Verify();
-            MyRegister.OnLoadData();
+            // before Initial.
+            UpdateWindow(MyRegister.Verify());
+            MyRegister.Initial();
         }
     }
 }
