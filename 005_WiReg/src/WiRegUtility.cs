@@ -505,7 +505,7 @@ namespace WiReg
                 string regexe = GetSignFileInAppPath()+"WiRegister.exe";
                 if (File.Exists(regexe))
                 {
-                    Process.Start(regexe, regxmlfile);
+                    Process.Start(regexe, "\"" + regxmlfile + "\"");
                 }
                 else
                 {
