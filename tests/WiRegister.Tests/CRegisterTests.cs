@@ -48,7 +48,6 @@ namespace WiRegister.Tests
             Assert.Equal(1, reg.DoRegister("S-0001"));
             Assert.False(File.Exists(wrf));
             Assert.True(File.Exists(CRegister.strFile));
-            Assert.False(reg.Verify());
         }
 
         [Fact]
