@@ -69,7 +69,7 @@ namespace LanvaTo.Views.Countdown
         /// </summary>
         protected virtual void OnSetCompleted(object param)
         {
-            var newEventArgs = new CustomRoutedEventArgs<int>(SetCompletedEvent, (int)param);
+            var newEventArgs = new CustomRoutedEventArgs<int>(SetCompletedEvent, param);
             RaiseEvent(newEventArgs);
         }
         #endregion

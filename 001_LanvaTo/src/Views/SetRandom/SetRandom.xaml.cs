@@ -43,7 +43,7 @@ namespace LanvaTo.Views.SetRandom
         {
             // Bubbles, so any ancestor of this control can handle it. The count it carries has
             // passed the 2 to 300 check in DoSetRandomAction.
-            CustomRoutedEventArgs<int> newEventArgs = new CustomRoutedEventArgs<int>(SetRandom.SetRandomCompletedEvent, (int)param, null);
+            CustomRoutedEventArgs<int> newEventArgs = new CustomRoutedEventArgs<int>(SetRandom.SetRandomCompletedEvent, param, null);
             RaiseEvent(newEventArgs);
         }
 
