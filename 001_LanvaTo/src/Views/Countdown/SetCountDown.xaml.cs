@@ -64,10 +64,7 @@ namespace LanvaTo.Views.Countdown
                 RemoveHandler(SetCompletedEvent, value);
             }
         }
-        /// <summary>
-        /// The int is passed boxed as object, so the event arguments carry the count as an object.
-        /// </summary>
-        protected virtual void OnSetCompleted(object param)
+        protected virtual void OnSetCompleted(int param)
         {
             var newEventArgs = new CustomRoutedEventArgs<int>(SetCompletedEvent, param);
             RaiseEvent(newEventArgs);
