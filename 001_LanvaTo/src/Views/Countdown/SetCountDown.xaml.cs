@@ -64,7 +64,10 @@ namespace LanvaTo.Views.Countdown
                 RemoveHandler(SetCompletedEvent, value);
             }
         }
-        protected virtual void OnSetCompleted(int param)
+        /// <summary>
+        /// The int is passed boxed as object, so the event arguments carry the count as an object.
+        /// </summary>
+        protected virtual void OnSetCompleted(object param)
         {
             var newEventArgs = new CustomRoutedEventArgs<int>(SetCompletedEvent, param);
             RaiseEvent(newEventArgs);
