@@ -61,7 +61,7 @@ namespace LanvaTo.Views.SelectStudent
 
             // The export returns 1 when the file is saved.
             if (CDataProvider.GenerateScoreList(saveDlg.FileName, CDataProvider.strClass, CDataProvider.strSubject) == 1)
-                AutoClosingMessageBox.Show(string.Format(LanvaTo.Properties.Resources.strSaveScreen, saveDlg.FileName), MessageBoxButton.OK, 10000);
+                AutoClosingMessageBox.Show(string.Format(LanvaTo.Properties.Resources.strExportScoreOK, saveDlg.FileName), MessageBoxButton.OK, 10000);
             else
                 AutoClosingMessageBox.Show(LanvaTo.Properties.Resources.strExportScoreFail, MessageBoxButton.OK, 10000);
         }
