@@ -56,7 +56,8 @@ namespace LanvaTo.Views.SelectStudent
             saveDlg.Filter = "Excel Files (*.xls;*.xlsx)|*.xls;*.xlsx";
             saveDlg.DefaultExt = ".xls";
             saveDlg.FileName = CDataProvider.strClass + CDataProvider.strSubject + string.Format("{0:yyyyMMdd}", DateTime.Now);
-            if (saveDlg.ShowDialog() != true)
+            // The dialog is owned by the topmost overlay window, or it would open behind it.
+            if (saveDlg.ShowDialog(Window.GetWindow(this)) != true)
                 return;
 
             // The export returns 1 when the file is saved.
@@ -70,7 +71,7 @@ namespace LanvaTo.Views.SelectStudent
         {
             OpenFileDialog openDlg = new OpenFileDialog();
             openDlg.Filter = "Excel Files (*.xls;*.xlsx)|*.xls;*.xlsx";
-            if (openDlg.ShowDialog() != true)
+            if (openDlg.ShowDialog(Window.GetWindow(this)) != true)
                 return;
 
             // The sheet must be of this class and subject; status 0 means its scores were added.
