@@ -94,16 +94,11 @@ namespace LanvaTo
 
         protected override void OnStartup(StartupEventArgs e)
         {
-            // Registration is checked only when started with no arguments; any argument skips the
-            // check.
-            if (e.Args.Length == 0)
-            {
-                if (!CheckSignValid())
-                {//檢查註冊資訊的合法性。
-                    CommonData.bShowAlert = false;
-                    App.Current.Shutdown();
-                    return;
-                }
+            if (!CheckSignValid())
+            {//檢查註冊資訊的合法性。
+                CommonData.bShowAlert = false;
+                App.Current.Shutdown();
+                return;
             }
 
             // The semaphore is named after the assembly, so every copy of this program on the
