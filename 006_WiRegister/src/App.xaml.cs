@@ -62,6 +62,7 @@ namespace WiRegister {
                 reg.DoUnRegister();
 
                 System.Windows.Application.Current.Shutdown();
+                return;
             }
             else {
                 CRegister.strFile = e.Args[0];
