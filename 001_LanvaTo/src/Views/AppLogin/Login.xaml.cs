@@ -19,7 +19,7 @@ namespace LanvaTo.Views.AppLogin
     {
         public event EventHandler ServerSettingEvent;
 
-        #region 事件支持
+        #region Events
         public static readonly RoutedEvent LoginRoutedEvent = EventManager.RegisterRoutedEvent(
            "LoginEvent", RoutingStrategy.Bubble, typeof(CustomRoutedEventHandler<int>), typeof(Login));
 
