@@ -39,8 +39,7 @@ namespace LanvaTo.Views.Countdown
 
 
         /// <summary>
-        /// Despite the name, this only sets focus. idTxtCounts_GotFocus, which would select the
-        /// text, is not wired in the markup.
+        /// Sets focus; idTxtCounts_GotFocus then selects the text.
         /// </summary>
         private void FocusAndSelectAll(TextBox tbox)
         {
