@@ -69,6 +69,8 @@ namespace LanvaTo.Views.AppLogin
         /// </summary>
         private static void Fill(ComboBox box, CSchoolCollection list, string strID)
         {
+            // Cleared first: a new list keeps an equal name selected, and then nothing refills below.
+            box.SelectedIndex = -1;
             box.ItemsSource = list.Select(s => s.strName).ToList();
             box.SelectedIndex = list.ToList().FindIndex(s => s.strID == strID);
         }
