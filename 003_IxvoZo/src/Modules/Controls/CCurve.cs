@@ -10,7 +10,7 @@ namespace IxvoZo.Modules.Controls {
 	/// </summary>
 	public partial class CCurve : UserControl {
 		/// <summary>
-		/// IsShadow is read only when the curve is rebuilt by a colour or thickness change.
+		/// IsShadow is read only when the curve is rebuilt by a colour, thickness or size change.
 		/// </summary>
 		public static readonly DependencyProperty IsShadowProperty = DependencyProperty.Register(
 			"IsShadow", typeof(bool), typeof(CCurve),
