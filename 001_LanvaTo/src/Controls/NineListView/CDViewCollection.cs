@@ -43,6 +43,12 @@ namespace LanvaTo.Controls.NineListView
             CDViewInfo previous = null;
             foreach (XElement e in element.Elements("Module"))
             {
+                // A tile that names an edition is left out of the other edition's menu.
+                int? edition = (int?)e.Attribute("Edition");
+                if (edition.HasValue && edition.Value != Classes.CommonData.AppMode)
+                {
+                    continue;
+                }
                 CDViewInfo info = new CDViewInfo();
                 info.Parent = parent;
                 info.Previous = previous;
