@@ -859,7 +859,7 @@ namespace LanvaTo.Classes
         }
 
         /// <summary>
-        /// Each position swaps with a random index anywhere in the array. The input sequence itself
+        /// Each position swaps with a random index at or after it. The input sequence itself
         /// is left unchanged, because the work is done on a new array.
         /// </summary>
         public static IEnumerable<T> Shuffle<T>(IEnumerable<T> source)
@@ -867,7 +867,7 @@ namespace LanvaTo.Classes
             T[] swap = source.ToArray();
             for (int i = 0; i < swap.Length; i++)
             {
-                int r = rnd.Next(0, swap.Length);
+                int r = rnd.Next(i, swap.Length);
                 T temp = swap[i];
                 swap[i] = swap[r];
                 swap[r] = temp;
@@ -1567,9 +1567,9 @@ namespace LanvaTo.Classes
 
         public static bool GetAnswerByStudent(int tokenID, int itemID, CGroupInfo gi)
         {
-            // The group id is passed where the per-student query expects a student id.
+            // The group query takes type 1 for a system group and 2 for a local group.
             int nStudent = Convert.ToInt32(gi.GroupID);
-            IntPtr ptr = CInvokeDll.ID_getQuizResult(tokenID, itemID, nStudent);
+            IntPtr ptr = CInvokeDll.ID_getGroupQuizResult(tokenID, itemID, nStudent, gi.bSysGroup ? 1 : 2);
             string strResult = Marshal.PtrToStringAuto(ptr);
 
             if (string.IsNullOrEmpty(strResult))
@@ -2051,6 +2051,8 @@ namespace LanvaTo.Classes
             int nIndex = newDate.IndexOf(" ");
             string newDate2 = newDate.Substring(0, nIndex);
             string strResult = uiRequest.GetStudentScoreDetail(si.studentID, newDate2);
+            if (string.IsNullOrEmpty(strResult))
+                return qList;
 
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(strResult);
@@ -2327,16 +2329,15 @@ namespace LanvaTo.Classes
         {
             DateTime utcNow = DateTime.UtcNow;
 
-            // DayOfWeek is 0 for Sunday, so the week starts on Monday. On a Wednesday (3)
-            // weekBegin is two days back. On a Sunday it comes out as the next day.
+            // DayOfWeek is 0 for Sunday, and the week starts on Monday at midnight. On a
+            // Wednesday (3) weekBegin is two days back, on a Sunday six.
             int todayNumber = Convert.ToInt32(utcNow.DayOfWeek.ToString("d")); //今天是星期几
 
-            DateTime weekBegin = utcNow.AddDays(1 - todayNumber); //这个周起始时间
+            DateTime weekBegin = utcNow.Date.AddDays(-((todayNumber + 6) % 7)); //这个周起始时间
 
-            // weekBegin keeps the current time of day, and ts.Days truncates toward zero.
             TimeSpan ts = someDate - weekBegin;
 
-            if(ts.Days >= 0 && ts.Days < 7)
+            if(ts.Ticks >= 0 && ts.Days < 7)
             {
                 // Today and yesterday are left out here, so the four homework sections never
                 // overlap.
@@ -2430,8 +2431,8 @@ namespace LanvaTo.Classes
                     // Each answer letter maps to one bit, with A to F as bits 0 to 5. "AC" gives 1
                     // | 4 = 5, so a correct answer is compared as a set of letters, not as a
                     // string. A letter past F resets the value to 0, but later letters in the same
-                    // string are still ORed in.
-                    int num = cValue[i] - 'A';
+                    // string are still ORed in. In number mode '1' to '6' map as A to F do.
+                    int num = qi.bNumber ? cValue[i] - '1' : cValue[i] - 'A';
                     if (num > 5)
                     {
                         correctValue = 0;
@@ -2911,8 +2912,8 @@ namespace LanvaTo.Classes
 
                     string strName = xeTmp.GetAttribute("id");
                     string nameTemp = "";
-                    System.Resources.ResourceManager rm = new ResourceManager("DorvoRa_Pad.Properties.Resources", System.Reflection.Assembly.GetExecutingAssembly());
-                    rm.GetString(strName);
+                    System.Resources.ResourceManager rm = new ResourceManager("LanvaTo.Properties.Resources", System.Reflection.Assembly.GetExecutingAssembly());
+                    nameTemp = rm.GetString(strName);
                     
                     li.strName = nameTemp;
 
