@@ -157,7 +157,9 @@ namespace LanvaTo.Classes
             if (isStylus == true)
             {
                 isStylus = false;
-                OnTouchClick();
+                // A finger tap also comes as touch events, whose OnTouchUp raises the click.
+                if (e.StylusDevice.TabletDevice.Type != TabletDeviceType.Touch)
+                    OnTouchClick();
             }
             base.OnStylusUp(e);
         }
