@@ -377,9 +377,9 @@ namespace LanvaTo.Classes
             }
             else
             {
-                // The rate comes from TodayAllotteScore alone, divided by 100. For example, 75
-                // gives 0.75, which lands in the middle band.
-                si.fScoreRate = nAllotteScore * 1.0 / 100.0;
+                // The rate is today's score over today's target. For example, 75 of a target of
+                // 100 gives 0.75, which lands in the middle band.
+                si.fScoreRate = nScore * 1.0 / nAllotteScore;
             }
 
             // There are three colour bands: below 0.6, from 0.6 up to 0.9, and 0.9 or more.
