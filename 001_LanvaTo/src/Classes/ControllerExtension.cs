@@ -147,7 +147,7 @@ namespace LanvaTo.Classes
                           // and no completion is raised for it.
                           if ("http".Equals(uri.Scheme, StringComparison.CurrentCultureIgnoreCase))
                           {
-                              WebClient client = new WebClient();
+                              using (WebClient client = new WebClient())
                               using (var stream = new MemoryStream(client.DownloadData(uri)))
                               {
                                   bitmap = new BitmapImage();
@@ -163,7 +163,7 @@ namespace LanvaTo.Classes
                           else if ("file".Equals(uri.Scheme, StringComparison.CurrentCultureIgnoreCase))
                           {
                               //直接通过BitmapImage加载文件的话，该文件会被锁住，所以先要通过代码先读出来再放内存
-                              using (var fs = new FileStream(info.url, FileMode.Open))
+                              using (var fs = new FileStream(uri.LocalPath, FileMode.Open, FileAccess.Read))
                               {
                                   // The whole file is read into memory, and the stream is handed
                                   // to the decoder only after the file is closed.
