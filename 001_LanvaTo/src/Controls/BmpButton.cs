@@ -45,7 +45,7 @@ namespace LanvaTo.Controls
 
         private static void ImageSourceChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            Uri uriSource = new Uri("pack://application:,,,." + (string)e.NewValue, UriKind.Absolute);
+            Uri uriSource = new Uri("pack://application:,,," + (string)e.NewValue, UriKind.Absolute);
             // The returned stream is not kept; the call only looks the resource up.
             Application.GetResourceStream(uriSource);
         }
