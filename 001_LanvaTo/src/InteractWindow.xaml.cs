@@ -162,7 +162,7 @@ namespace LanvaTo
                 {
                     idTopLayout.Children.Remove(m_appAbout);
                 }
-                m_appAbout.CloseEvent += m_appAbout_CloseEvent;
+                m_appAbout.CloseEvent -= m_appAbout_CloseEvent;
                 m_appAbout = null;
             }
         }
@@ -726,7 +726,9 @@ namespace LanvaTo
                     // The 300 ms pause gives the hidden tool windows time to repaint away before
                     // the screen is captured. Without it they can appear in the snapshot.
                     Thread.Sleep(300);
+                    System.Drawing.Bitmap oldSnapshot = screenSnapshot;
                     screenSnapshot = HelperMethods.GetScreenSnapshot();
+                    if (oldSnapshot != null) oldSnapshot.Dispose();
                     // The file save and the window restore run back on the UI thread, because the
                     // dispatcher owns the windows. screenSnapshot is a field, so a second capture
                     // started before this runs replaces the bitmap that gets saved.
@@ -794,16 +796,25 @@ namespace LanvaTo
                 ThreadStart start1 = new ThreadStart(
                     () =>
                     {
-                        File.Copy(strRecPath, saveDlg.FileName, true);
+                        Exception copyError = null;
+                        try
+                        {
+                            File.Copy(strRecPath, saveDlg.FileName, true);
+                        }
+                        catch (Exception ex)
+                        {
+                            copyError = ex;
+                        }
                         this.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            string strMsg = string.Format(LanvaTo.Properties.Resources.strSaveScreen, saveDlg.FileName);
+                            // A failed copy shows its error in place of the saved message.
+                            string strMsg = copyError != null ? copyError.Message : string.Format(LanvaTo.Properties.Resources.strSaveScreen, saveDlg.FileName);
                             AutoClosingMessageBox.Show(strMsg, MessageBoxButton.OK, 10000);
 
                             // The recording is deleted only after the copy has returned. If
-                            // File.Copy throws, the lambda stops before this point and the source
-                            // is kept.
-                            File.Delete(strRecPath);
+                            // File.Copy failed, the source is kept.
+                            if (copyError == null)
+                                File.Delete(strRecPath);
 
                             CommonData.CloseKeyboardWindow();
                             CommonData.bShowKeyboard = false;
@@ -836,7 +847,9 @@ namespace LanvaTo
                 () =>
                 {
                     Thread.Sleep(300);
+                    System.Drawing.Bitmap oldSnapshot = screenSnapshot;
                     screenSnapshot = HelperMethods.GetScreenSnapshot();
+                    if (oldSnapshot != null) oldSnapshot.Dispose();
 
                     this.Dispatcher.BeginInvoke(new Action(() =>
                         {
@@ -853,13 +866,22 @@ namespace LanvaTo
                             if (saveDlg.ShowDialog(this) == true)
                             {
                                 // The stream from OpenFile is disposed by the using block, so the
-                                // JPEG is flushed before the confirmation is shown.
-                                using (Stream imgFileStream = saveDlg.OpenFile())
+                                // JPEG is flushed before the confirmation is shown. A file that
+                                // cannot be written shows its error instead.
+                                try
+                                {
+                                    using (Stream imgFileStream = saveDlg.OpenFile())
+                                    {
+                                        CommonData.CloseKeyboardWindow();
+                                        screenSnapshot.Save(imgFileStream, System.Drawing.Imaging.ImageFormat.Jpeg);
+                                        string strMsg = string.Format(LanvaTo.Properties.Resources.strSaveScreen, saveDlg.FileName);
+                                        AutoClosingMessageBox.Show(strMsg, MessageBoxButton.OK, 10000);
+                                    }
+                                }
+                                catch (Exception ex)
                                 {
                                     CommonData.CloseKeyboardWindow();
-                                    screenSnapshot.Save(imgFileStream, System.Drawing.Imaging.ImageFormat.Jpeg);
-                                    string strMsg = string.Format(LanvaTo.Properties.Resources.strSaveScreen, saveDlg.FileName);
-                                    AutoClosingMessageBox.Show(strMsg, MessageBoxButton.OK, 10000);
+                                    AutoClosingMessageBox.Show(ex.Message, MessageBoxButton.OK, 10000);
                                 }
                             }
                             else
