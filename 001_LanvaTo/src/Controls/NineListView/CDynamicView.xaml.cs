@@ -248,9 +248,17 @@ namespace LanvaTo.Controls.NineListView
                 SetValue(CDVModuleFilePathProperty, value);
             }
         }
+        /// <summary>
+        /// Loads the list from the new path with the sizes set so far, as the constructor ran
+        /// before any property was set.
+        /// </summary>
         private static void CDVModuleFilePathChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             CDynamicView CDV = (CDynamicView)sender as CDynamicView;
+            CDV.moduleDataList = new CDViewCollection(CDV.CDVModuleFilePath, CDV.CDVPageSize,
+                CDV.CDVItemWidth, CDV.CDVItemHeight, CDV.CDVIconHeight, 15,
+                CDV.CDVHomeItemWidth, CDV.CDVHomeItemHeight, CDV.CDVHomeIconHeight, "");
+            CDV.idSubjectList.ItemsSource = CDV.moduleDataList;
         }
         #endregion
         #region Routed Event
