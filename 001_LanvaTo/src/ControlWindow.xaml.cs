@@ -511,7 +511,7 @@ namespace LanvaTo
             }
             Storyboard.SetTarget(_storyboard, element);
             Storyboard.SetTargetProperty(_storyboard, property);
-            DoubleAnimation da = new DoubleAnimation(to, from, new Duration(TimeSpan.FromSeconds(1)));
+            DoubleAnimation da = new DoubleAnimation(from, to, new Duration(TimeSpan.FromSeconds(1)));
             _storyboard.Children.Add(da);
             if (element is System.Windows.Controls.Border)
             {
@@ -651,6 +651,9 @@ namespace LanvaTo
                     element = idMainkeyBorder;
                 }
                 HandlerMainKeyToEdge(element);
+                // Cleared so that a later mouse click is not taken for this drag.
+                isChanged = false;
+                isManipulation = false;
             }
         }
 
@@ -848,8 +851,8 @@ namespace LanvaTo
                     Vector vector = GetPositionTranslate(targetElement, e);
                     ManipulationDelta delta = new ManipulationDelta(vector, 0, new Vector(), new Vector());
                     OnDoManipulationMatrix(targetElement, delta);
-                    // Only a move with both components nonzero marks the press as a drag.
-                    if (vector.X != 0 && vector.Y != 0)
+                    // Any nonzero move marks the press as a drag.
+                    if (vector.X != 0 || vector.Y != 0)
                     {
                         isChanged = true;
                     }

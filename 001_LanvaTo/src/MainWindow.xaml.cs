@@ -295,6 +295,7 @@ namespace LanvaTo
                     }
                 }
             }
+            base.OnStateChanged(e);
         }
 
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)

@@ -55,6 +55,7 @@ namespace LanvaTo.Classes
             // Flags 0 marks the recipient as a window handle, so notifications arrive as messages
             // to that window.
             notificationHandle = RegisterDeviceNotification(windowHandle, devBroadcastDeviceInterface, 0);
+            Marshal.FreeHGlobal(devBroadcastDeviceInterface);
         }
 
         public static void UnregisterUsbDeviceNotification()

@@ -42,6 +42,7 @@ namespace LanvaTo.Views.AppLogin
 
 
         private string strServer = "";
+        private bool bChecking = false;
 
         public ServerSetting()
         {
@@ -57,6 +58,7 @@ namespace LanvaTo.Views.AppLogin
             // Disabled until the connection check finishes, so a second click or Enter cannot
             // start another check; CheckCanConnectReturn turns it back on.
             idBtnOK.IsEnabled = false;
+            bChecking = true;
             Classes.CommonData.CloseKeyboardWindow();
 
             InteractWindow.showProgressRing(idMain);
@@ -110,6 +112,7 @@ namespace LanvaTo.Views.AppLogin
         private void CheckCanConnectReturn(bool bRet)
         {
             InteractWindow.removeProgressRing(idMain);
+            bChecking = false;
             idBtnOK.IsEnabled = true;
             if (bRet)
             {
@@ -195,7 +198,8 @@ namespace LanvaTo.Views.AppLogin
             }
             else
             {
-                idBtnOK.IsEnabled = true;
+                // Editing during a connection check leaves the button off until the check ends.
+                idBtnOK.IsEnabled = !bChecking;
             }
         }
 

@@ -172,6 +172,7 @@ namespace LanvaTo.Views.SetRandom
         private void FocusAndSelectAll(TextBox tbox)
         {
             tbox.Focus();
+            tbox.SelectAll();
         }
 
     }

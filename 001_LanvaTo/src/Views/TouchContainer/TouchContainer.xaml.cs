@@ -98,7 +98,7 @@ namespace LanvaTo.Views.TouchContainer
             //衔接这次矩阵变换到实际对象中
             element.RenderTransform = new MatrixTransform(matrix);
 
-            if (tranX != 0 && tranY != 0)
+            if (tranX != 0 || tranY != 0)
                 isChangePos = true;
 
             return isChangePos;
