@@ -57,7 +57,7 @@ namespace WiDataCache
                 if (value != _SubjectID)
                 {
                     _SubjectID = value;
-                    Notify("SubjectID");
+                    Notify("TeacherID");
                 }
             }
         }
@@ -70,7 +70,7 @@ namespace WiDataCache
                 if (value != _SubjectName)
                 {
                     _SubjectName = value;
-                    Notify("SubjectName");
+                    Notify("TeacherName");
                 }
             }
         }
