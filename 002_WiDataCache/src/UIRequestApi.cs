@@ -648,6 +648,7 @@ namespace WiDataCache
         {
             if (_PupilCollection == null)
             { _PupilCollection = new DCPupilCollection(); }
+            _PupilCollection.Clear();
 
             foreach (XmlNode node in nodeList)
             {
@@ -719,6 +720,7 @@ namespace WiDataCache
         {
             if (_MaterialCollection == null)
             { _MaterialCollection = new DCMaterialCollection(); }
+            _MaterialCollection.Clear();
 
             foreach (XmlNode node in nodeList)
             {
@@ -1056,21 +1058,23 @@ namespace WiDataCache
             };
             try
             {
-                System.IO.Compression.ZipArchive archive = System.IO.Compression.ZipFile.Open(zipPath, System.IO.Compression.ZipArchiveMode.Create);
-                foreach (String sourceItem in SourceList)
+                using (System.IO.Compression.ZipArchive archive = System.IO.Compression.ZipFile.Open(zipPath, System.IO.Compression.ZipArchiveMode.Create))
                 {
-                    archive.CreateEntryFromFile(sourceItem, Path.GetFileName(sourceItem));
-                    if (delete)
+                    foreach (String sourceItem in SourceList)
                     {
-                        File.SetAttributes(sourceItem, FileAttributes.Normal);
-                        File.Delete(sourceItem);
+                        archive.CreateEntryFromFile(sourceItem, Path.GetFileName(sourceItem));
+                        if (delete)
+                        {
+                            File.SetAttributes(sourceItem, FileAttributes.Normal);
+                            File.Delete(sourceItem);
+                        }
                     }
                 }
-                archive.Dispose();
             }
             catch (Exception err)
             {
                 WriterLogs.WriteLogToTxt("CompressFile2Zip", "WiDataCache", "v1.00", 1, err.Message, "");
+                zipPath = "";
             }
 
             return zipPath;
@@ -1200,6 +1204,10 @@ namespace WiDataCache
         public String SetStudentScore(String scoreXml, String signcode = "", Int32 source = 0, String datetime = "")
         {
             String strResult = FormatReturnXML("2", "");
+            if (_PupilCollection == null)
+            {
+                return FormatReturnXML("30002");
+            }
 
             XmlDocument xDoc = new XmlDocument();
             xDoc.XmlResolver = null;
@@ -1321,7 +1329,7 @@ namespace WiDataCache
 
             for (int n = 0; n < importData.Rows.Count; n++)
             {
-                ItemList += String.Format(strFormat, importData.Rows[n][1].ToString(), importData.Rows[n][2].ToString(), SafeParseScore(importData.Rows[n][3].ToString()));
+                ItemList += String.Format(strFormat, System.Security.SecurityElement.Escape(importData.Rows[n][1].ToString()), System.Security.SecurityElement.Escape(importData.Rows[n][2].ToString()), SafeParseScore(importData.Rows[n][3].ToString()));
             }
 
             ItemList += "</ItemList>";
@@ -1413,6 +1421,11 @@ namespace WiDataCache
         /// <returns></returns>
         public String SetStudentGroup(String groupXml)
         {
+            if (_PupilCollection == null)
+            {
+                return FormatReturnXML("30002");
+            }
+
             XmlDocument xDoc = new XmlDocument();
             xDoc.XmlResolver = null;
             try
@@ -1503,7 +1516,7 @@ namespace WiDataCache
         private XDocument CreateClassXml(XElement stuXml)
         {
             XDocument xDoc = new XDocument(); 
-            if (_SchoolID != null && _TeacherID != null && _TeacherName != null && _SubjectID != null && _SubjectName != null && _GradeID != null && _GradeName != null && _ClassID != null)
+            if (_SchoolID != null && _TeacherID != null && _TeacherName != null && _SubjectID != null && _SubjectName != null && _GradeCode != null && _GradeName != null && _ClassID != null)
             {
             XElement xEle = new XElement("ClassInfo",
                     new XElement("school", new XAttribute("id", _SchoolID)),
@@ -1649,10 +1662,11 @@ namespace WiDataCache
         /// <param name="xml"></param>
         private void SaveXmlWithFormatUTF8NotBom(String savePath, XDocument xml)
         {
-            StreamWriter stream = new StreamWriter(savePath, false, new UTF8Encoding(false));
-            xml.Save(stream);
-            stream.WriteLine();
-            stream.Close();
+            using (StreamWriter stream = new StreamWriter(savePath, false, new UTF8Encoding(false)))
+            {
+                xml.Save(stream);
+                stream.WriteLine();
+            }
         }
 
         /// <summary>
@@ -1700,10 +1714,11 @@ namespace WiDataCache
                 SaveXmlWithFormatUTF8NotBom(classPath,CreateClassXml(studentXml));
 
                 //创建ZIP文件
-                System.IO.Compression.ZipArchive archive = System.IO.Compression.ZipFile.Open(ZipFilePath, System.IO.Compression.ZipArchiveMode.Create);
-                archive.CreateEntryFromFile(examPath, "exam.xml");
-                archive.CreateEntryFromFile(classPath, "class.xml");
-                archive.Dispose();
+                using (System.IO.Compression.ZipArchive archive = System.IO.Compression.ZipFile.Open(ZipFilePath, System.IO.Compression.ZipArchiveMode.Create))
+                {
+                    archive.CreateEntryFromFile(examPath, "exam.xml");
+                    archive.CreateEntryFromFile(classPath, "class.xml");
+                }
 
                 //删除xml文件
                 DeleteFileInPath(examPath);
@@ -1746,9 +1761,10 @@ namespace WiDataCache
                 
 
                 //创建ZIP文件
-                System.IO.Compression.ZipArchive archive = System.IO.Compression.ZipFile.Open(ZipFilePath, System.IO.Compression.ZipArchiveMode.Create);
-                archive.CreateEntryFromFile(answerPath, "answer.xml");
-                archive.Dispose();
+                using (System.IO.Compression.ZipArchive archive = System.IO.Compression.ZipFile.Open(ZipFilePath, System.IO.Compression.ZipArchiveMode.Create))
+                {
+                    archive.CreateEntryFromFile(answerPath, "answer.xml");
+                }
 
                 //删除xml文件
                 DeleteFileInPath(answerPath);

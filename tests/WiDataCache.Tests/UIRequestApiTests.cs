@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -93,6 +94,30 @@ namespace WiDataCache.Tests
         }
 
         [Fact]
+        public void Reload_ReplacesRosterAndTextbooks()
+        {
+            UIRequestApi api = LogIn();
+            api.GetStudentXML(true);
+            Assert.Equal("0", Status(api.login("C701", "T01", "MATH", "123456")));
+
+            Assert.Equal(3, api.GetStudentCollection(true).Count);
+            Assert.Single(api.GetMaterialCollection());
+        }
+
+        [Fact]
+        public void SubjectItem_NamesTheChangedProperty()
+        {
+            DCSubjectInfo item = new DCSubjectInfo();
+            List<string> names = new List<string>();
+            item.PropertyChanged += (s, e) => names.Add(e.PropertyName);
+
+            item.TeacherID = "T01";
+            item.TeacherName = "张老师";
+
+            Assert.Equal(new[] { "TeacherID", "TeacherName" }, names);
+        }
+
+        [Fact]
         public void TextbookFile_IsDownloadedIntoTheCache()
         {
             DCFileBase file = LogIn().GetMaterialCollection().Single().Children.Single();
@@ -139,6 +164,26 @@ namespace WiDataCache.Tests
             Assert.Equal(classInfo, upload().Fields["classinfo"]);
             Assert.Equal("1", upload().Fields["type"]);
             Assert.InRange(DateTime.Parse(upload().Fields["classtime"]), DateTime.Now.AddMinutes(-5), DateTime.Now);
+        }
+
+        [Fact]
+        public void ClassRecord_UnreadableFileIsNotQueued()
+        {
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "widatacache-" + Guid.NewGuid().ToString("N"))).FullName;
+            string record = Path.Combine(folder, "record.ink");
+            File.WriteAllText(record, "strokes");
+
+            using (new FileStream(record, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                Assert.Equal("30000", LogIn().AsyncUploadFile2Cloud("<ClassInfo />", folder, 1));
+        }
+
+        [Fact]
+        public void ScoreAndGroup_BeforeLoginGive30002()
+        {
+            UIRequestApi api = new UIRequestApi(server.Address);
+
+            Assert.Equal("30002", Status(api.SetStudentScore("<ItemList><Item><Account>s0701</Account><Score>1</Score></Item></ItemList>")));
+            Assert.Equal("30002", Status(api.SetStudentGroup("<Group><GroupID>1</GroupID><Account>s0701</Account></Group>")));
         }
 
         [Fact]
