@@ -394,6 +394,7 @@ namespace IxvoZo
                         // even when the conversion throws. If GetHbitmap itself failed, the handle
                         // is still zero.
                         DeleteObject(hbitmap);
+                        BitMap.Dispose();
                     }
 
                     // The captured image is turned a quarter turn counterclockwise for portrait
@@ -619,6 +620,12 @@ namespace IxvoZo
                 isRect = true;
             }
             
+            // The shape is reused across selections, so it is released from the previous handler
+            // first; an element can be the content of only one control.
+            if (objectHandler != null)
+            {
+                objectHandler.Content = null;
+            }
             objectHandler = new ContentControl();
             objectHandler.Width = width;
             objectHandler.Height = height;
