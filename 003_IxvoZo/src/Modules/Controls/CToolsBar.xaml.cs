@@ -63,8 +63,11 @@ namespace IxvoZo.Modules.Controls
         {    
             //强制触发
             removeCurrentObject();
-            // Closes any open pop-up and sends the current parameters again even though the tool
-            // has not changed, so the host can redraw for the new orientation; isH is not read.
+            // Closes any open pop-up and sends the current tool again even though it has not
+            // changed, so the host can redraw for the new orientation; isH is not read. After undo,
+            // redo or clear-all selectTool still holds that one-shot action, so it is set back to
+            // the current tool first and the action is not repeated.
+            _currentParam.selectTool = currentTool;
             OnToolParamsChanged(_currentParam);
         }
         /// <summary>
@@ -84,9 +87,10 @@ namespace IxvoZo.Modules.Controls
             _eraserTool = null;
             penParamInfo = new ToolPenInfo();
             eraserParamInfo = new ToolPenInfo();
-            // The bar starts on the pen with its button checked and the pen icon shown on the
-            // visibility button.
+            // The bar starts on the pen, with the pen settings in its parameters, its button
+            // checked and the pen icon shown on the visibility button.
             currentTool = ToolBarState.PEN;
+            _currentParam.penInfo = penParamInfo;
             ChangeMainToolIcon(currentTool);
             idBtnPen.IsChecked = true;
         }
@@ -493,7 +497,7 @@ namespace IxvoZo.Modules.Controls
             toolOpen = !toolOpen;                     
             if (!toolOpen)
             {
-                idToolsBar.Visibility = System.Windows.Visibility.Visible;
+                idToolsBar.Visibility = System.Windows.Visibility.Hidden;
             }
 
         }
