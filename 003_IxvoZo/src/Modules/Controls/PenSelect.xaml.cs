@@ -85,10 +85,9 @@ namespace IxvoZo.Modules.Controls {
         private void idSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e) {
             Slider slider = (Slider)sender;
             double value = e.NewValue;
-            // The constructor's assignment to idSlider.Value fires this handler with OldValue 0,
-            // because a new Slider starts at 0, so that first change is ignored. Any later move
-            // away from 0 is ignored in the same way.
-            if (e.OldValue == 0) {
+            // The constructor's assignment to idSlider.Value fires this handler before the pop-up
+            // is loaded, so that first change is ignored; every move by the user is taken.
+            if (!this.IsLoaded) {
                 return;
             }
             idCurve.LineThickness = value;
