@@ -33,9 +33,9 @@ namespace IxvoZo.Modules.Controls {
         {
             Slider obj = (Slider)sender;
             double dVal = e.NewValue;
-            // The slider starts at 0, so the constructor's first Value assignment arrives with
-            // OldValue 0 and is skipped here. Any later move away from 0 is skipped as well.
-            if (e.OldValue == 0)
+            // The constructor's Value assignment arrives before the pop-up is loaded and is
+            // skipped here; every move by the user is taken.
+            if (!this.IsLoaded)
                 return;
             idCurve.LineThickness = dVal;
             penInfo.eraserThickness = dVal;
