@@ -360,7 +360,7 @@ namespace IxvoZo
                     isCaptureH = isScreenH;
                     // Every window of the application, and the toolbar with its close button, is
                     // hidden so that the overlay does not appear in its own capture. It is shown
-                    // again at 399 once the snapshot is built.
+                    // again once the snapshot is built.
                     ShowAllWindows(false);
                     // Converts the screen size from device-independent units to physical pixels
                     // for the GDI+ capture. For example, 1920 wide at 125% scaling gives M11 =
