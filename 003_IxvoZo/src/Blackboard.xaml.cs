@@ -360,7 +360,7 @@ namespace IxvoZo
                     isCaptureH = isScreenH;
                     // Every window of the application, and the toolbar with its close button, is
                     // hidden so that the overlay does not appear in its own capture. It is shown
-                    // again at 399 once the snapshot is built.
+                    // again once the snapshot is built.
                     ShowAllWindows(false);
                     // Converts the screen size from device-independent units to physical pixels
                     // for the GDI+ capture. For example, 1920 wide at 125% scaling gives M11 =
@@ -394,6 +394,7 @@ namespace IxvoZo
                         // even when the conversion throws. If GetHbitmap itself failed, the handle
                         // is still zero.
                         DeleteObject(hbitmap);
+                        BitMap.Dispose();
                     }
 
                     // The captured image is turned a quarter turn counterclockwise for portrait
@@ -619,6 +620,12 @@ namespace IxvoZo
                 isRect = true;
             }
             
+            // The shape is reused across selections, so it is released from the previous handler
+            // first; an element can be the content of only one control.
+            if (objectHandler != null)
+            {
+                objectHandler.Content = null;
+            }
             objectHandler = new ContentControl();
             objectHandler.Width = width;
             objectHandler.Height = height;
