@@ -9,7 +9,7 @@ using System.Windows;
 namespace WiSelection
 {
      /// <summary>
-     /// Setting the name also renders it to a bitmap right away, which needs a UI thread.
+     /// Setting a non-empty name also renders it to a bitmap right away, which needs a UI thread.
      /// </summary>
      class CRandomDataModel
      {
@@ -55,7 +55,8 @@ namespace WiSelection
              {
                  _name = value == null ? "" : value;
 
-                 _bitmap = FunUtility.TranslateTexttoImage(_name);
+                 // An empty name has no width to render, so it leaves no bitmap.
+                 _bitmap = _name == "" ? null : FunUtility.TranslateTexttoImage(_name);
              }
          }
 
