@@ -99,15 +99,15 @@ namespace WiSelection
                     // A URL that is already cached is dropped without raising OnComplete for it.
                     if(GetElementIndex(imgInfo.url) < 0 )
                     {
-                        var reqUri = new System.Uri(imgInfo.url);
                          BitmapImage img = null;
                          try
                          {
+                             var reqUri = new System.Uri(imgInfo.url);
                              // Only http URLs are downloaded; https and file URLs leave the image
                              // null, so nothing is cached or reported.
                              if ("http".Equals(reqUri.Scheme, StringComparison.CurrentCultureIgnoreCase))
                              {
-                                 WebClient wc = new WebClient();
+                                 using (WebClient wc = new WebClient())
                                  using (MemoryStream ms = new MemoryStream(wc.DownloadData(reqUri)))
                                  {
                                      img = new BitmapImage();
@@ -129,7 +129,7 @@ namespace WiSelection
                                      img.Freeze();
                                  }
 
-                                 AddImageElement(reqUri.ToString(), img);
+                                 AddImageElement(imgInfo.url, img);
 
                                  //The WPF Image was bind a url Path , and download image resource by the url path and set the source property.
                                  imgInfo.image.Dispatcher.BeginInvoke(
@@ -146,7 +146,7 @@ namespace WiSelection
                          }
                          catch (Exception )
                          {
-                             // A failed download or decode skips the item and never retries it.
+                             // A bad URL, failed download or decode skips the item and never retries it.
                              continue;
                          }
                         
@@ -247,18 +247,21 @@ namespace WiSelection
 
 
         /// <summary>
-        /// Linear scan with no lock, so each lookup takes time in proportion to the number of
-        /// cached images.
+        /// Linear scan under the cache lock, so each lookup takes time in proportion to the number
+        /// of cached images.
         /// </summary>
         private static int GetElementIndex(string url)
         {
             int result = -1;
 
-            for (int i = 0; i < ImageCashList.Collection.Count; ++i)
+            lock (ImageCashList)
             {
-                if (ImageCashList.Collection[i].url == url)
+                for (int i = 0; i < ImageCashList.Collection.Count; ++i)
                 {
-                    return i;
+                    if (ImageCashList.Collection[i].url == url)
+                    {
+                        return i;
+                    }
                 }
             }
 
