@@ -7,15 +7,16 @@ namespace WiSelection
     public class NumberValidRule : ValidationRule
     {
         /// <summary>
-        /// Only a boxed int passes, so text typed into a bound box, which arrives as a string,
-        /// always fails this rule.
+        /// A boxed int passes, and so does text typed into a bound box, which arrives as a string,
+        /// when it reads as an int.
         /// </summary>
         public override ValidationResult Validate(object value, CultureInfo cultureInfo)
         {
             Boolean valid = false;
             if (value != null)
             {
-                if (value is int)
+                int number;
+                if (value is int || (value is string && int.TryParse((string)value, NumberStyles.Integer, cultureInfo, out number)))
                 {
                     valid = true;
                 }
