@@ -60,8 +60,8 @@ namespace WiSelection
             // Throws if the render transform is not a MatrixTransform; the matrix kept here is
             // restored whenever the display settings change.
             originMatrix = (this.RenderTransform as System.Windows.Media.MatrixTransform).Matrix;
-            // This subscribes on every Loaded event and is never unsubscribed, so repeated loads
-            // add more handlers.
+            // Removed first so repeated loads keep one handler; Release removes it.
+            SystemEvents.DisplaySettingsChanged -= new EventHandler(SystemEvents_DisplaySettingsChanged);
             SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
 
         }
@@ -154,6 +154,7 @@ namespace WiSelection
 
         public void Release()
         {
+            SystemEvents.DisplaySettingsChanged -= new EventHandler(SystemEvents_DisplaySettingsChanged);
             RemoveRandomSelection();
         }
      
