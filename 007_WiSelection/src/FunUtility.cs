@@ -34,7 +34,7 @@ namespace WiSelection
             {
                 // The whole file is read into memory so the file is closed before decoding. Any
                 // failure returns null.
-                BinaryReader binReader = new BinaryReader(File.Open(path, FileMode.Open));
+                BinaryReader binReader = new BinaryReader(File.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
                 FileInfo fileInfo = new FileInfo(path);
                 Byte[] bytes = binReader.ReadBytes((int)fileInfo.Length);
                 binReader.Close();
@@ -221,7 +221,7 @@ namespace WiSelection
                              // completion is raised.
                              if ("http".Equals(reqUri.Scheme, StringComparison.CurrentCultureIgnoreCase))
                              {
-                                 WebClient wc = new WebClient();
+                                 using (WebClient wc = new WebClient())
                                  using (MemoryStream ms = new MemoryStream(wc.DownloadData(reqUri)))
                                  {
                                      // A fresh copy of the bytes is handed to the handler, since
