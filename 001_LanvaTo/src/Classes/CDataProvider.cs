@@ -551,11 +551,12 @@ namespace LanvaTo.Classes
 
             int nScoreValue = Convert.ToInt32(si.Score);
             int nAllottedCOre = Convert.ToInt32(si.AllotteScore);
-            // The rate is the allotted score divided by 100. An allotted score of 85 gives 0.85.
-            si.fScoreRate = (nAllottedCOre * 1.00) / 100;
+            // The rate is the score over the allotted score, 0 when nothing is allotted. A score
+            // of 85 of 100 gives 0.85.
+            si.fScoreRate = nAllottedCOre == 0 ? 0 : (nScoreValue * 1.00) / nAllottedCOre;
             nScoreValue = Convert.ToInt32(si.TodayScore);
             nAllottedCOre = Convert.ToInt32(si.TodayAllotteScore);
-            si.fTodayScoreRate = (nAllottedCOre * 1.00) / 100;
+            si.fTodayScoreRate = nAllottedCOre == 0 ? 0 : (nScoreValue * 1.00) / nAllottedCOre;
             si.bEditMode = false;
 
             // Saving phrases is turned off once six or more phrases exist.
