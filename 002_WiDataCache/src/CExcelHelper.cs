@@ -46,10 +46,12 @@ namespace WiDataCache
             // Worksheets is 1-based, so an index of 0 or below is raised to 1. ImportExcelFile
             // passes 0 and so gets the first sheet.
             int i = index < 1 ? 1 : index;
+            Microsoft.Office.Interop.Excel.Application myExcel = null;
+            Workbook myBook = null;
             try
             {
-                Microsoft.Office.Interop.Excel.Application myExcel = new Microsoft.Office.Interop.Excel.Application();
-                Workbook myBook = myExcel.Workbooks.Open(filePath);
+                myExcel = new Microsoft.Office.Interop.Excel.Application();
+                myBook = myExcel.Workbooks.Open(filePath);
                 // The sheet name is returned because the OLE DB query addresses a sheet by name,
                 // not by position.
                 sheetName = (myBook.Worksheets[i] as Worksheet).Name;
@@ -77,6 +79,10 @@ namespace WiDataCache
             }
             catch (Exception)
             {
+                if (myBook != null)
+                    ((_Workbook)myBook).Close(Missing.Value, Missing.Value, Missing.Value);
+                if (myExcel != null)
+                    myExcel.Quit();
                 errCode = 2;
             }
 
@@ -105,6 +111,7 @@ namespace WiDataCache
             if (!File.Exists(filePath))
             {
                 errCode = 0;
+                return new System.Data.DataTable();
             }
 
             // HDR=Yes makes the first row of the range the column names. IMEX=1 reads mixed-type
@@ -112,7 +119,7 @@ namespace WiDataCache
             string strConn =
                 "Provider=Microsoft.ACE.OLEDB.12.0;" +
                 "Data Source={0};" +
-                "Extended Properties='Excel 8.0;HDR=Yes;IMEX=1;'";
+                "Extended Properties='Excel 12.0 Xml;HDR=Yes;IMEX=1;'";
             var connString = string.Format(strConn, filePath);
             OleDbConnection conn = new OleDbConnection(connString);
             string sheetName = "";
