@@ -59,6 +59,8 @@ namespace WiDataCache
             // code holding the same lock.
             lock (dbLock)
             {
+                if (File.Exists(dbFilePath))
+                    return;
                 // Opening a connection to a missing path makes SQLite create the file, which is
                 // how the new database comes into being.
                 using (SQLiteConnection sqliteConnection = new SQLiteConnection("Data Source=" + dbFilePath))
@@ -189,6 +191,7 @@ namespace WiDataCache
                     //本地配置
                     command.CommandText = @"CREATE TABLE config_list(id INTEGER PRIMARY KEY,name varchar(255),value varchar(255));";
                     command.ExecuteNonQuery();
+                    command.Dispose();
                 }
             }
         }
