@@ -254,7 +254,7 @@ namespace WiDataCache
                              from rr in LocalFileList
                              select
                                  new XElement("File",
-                                              new XAttribute("filepath", rr.FilePath), new XAttribute("fileurl", rr.FileUrl)));
+                                              new XAttribute("filepath", rr.FilePath ?? ""), new XAttribute("fileurl", rr.FileUrl ?? "")));
 
             XDocument doc = new XDocument(new XDeclaration("1.0", "utf-8", "yes"), resultXml);
             doc.Save(GetFileMapPath());
@@ -374,10 +374,10 @@ namespace WiDataCache
                     continue;
                 }
 
-                Uri uri1 = new Uri(item.FileUrl);
-
                 try
                 {
+                    Uri uri1 = new Uri(item.FileUrl);
+
                     // Only http URLs are fetched. An item with any other scheme, https included,
                     // is dequeued and dropped with its status unchanged.
                     if ("http".Equals(uri1.Scheme, StringComparison.CurrentCultureIgnoreCase))
@@ -400,6 +400,7 @@ namespace WiDataCache
                 catch (Exception ex)
                 {
                     WriterLogs.WriteLogToTxt("ThreadProDownLoad", "WiDataCache", "WiLearningApi", 1, ex.Message);
+                    item.FileStatus = (int)FileStatusEnum.Error;
                     // A failed item is not requeued. Continue skips the idle wait, so the next
                     // item is taken at once.
                     continue;

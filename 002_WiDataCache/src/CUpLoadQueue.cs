@@ -242,10 +242,9 @@ namespace WiDataCache
                     continue;
                 }
 
-                Uri uri1 = new Uri(item.url);
-
                 try
                 {
+                    Uri uri1 = new Uri(item.url);
                     if ("http".Equals(uri1.Scheme, StringComparison.CurrentCultureIgnoreCase))
                     {
                         DoUploadAction(item);

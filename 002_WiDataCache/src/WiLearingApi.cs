@@ -159,13 +159,13 @@ namespace WiDataCache
                         stream.Write(buffer, 0, bytesRead);
                     }
                     fileStream.Close();
+                    stream.Write(Encoding.ASCII.GetBytes("\r\n"), 0, 2);
                 }
             }
 
-            // Every key field starts with CRLF, so the part before it ends correctly. This only
-            // works if a file part or the leading boundary comes first; the form has no separate
-            // opening boundary for fields.
-            string stringKeyHeader = "\r\n--" + boundary + "\r\nContent-Disposition: form-data; name=\"{0}\"\r\n\r\n{1}\r\n";
+            // Every file part and every key field ends with CRLF, so each following boundary,
+            // the closing one included, starts on a line of its own.
+            string stringKeyHeader = "--" + boundary + "\r\nContent-Disposition: form-data; name=\"{0}\"\r\n\r\n{1}\r\n";
             if (strKeyDict != null)
             {
                 foreach (byte[] formitembytes in from string key in strKeyDict.Keys
@@ -373,7 +373,17 @@ namespace WiDataCache
             // 120 of header, 10000 of file and 62 of closing boundary give 10442.
             long totallen = stream.Length + boundarybytes.Length + fileheaderbytes.Length + fileStream.Length + boundarybytesend.Length;
             webrequest.ContentLength = totallen;
-            Stream requeststream = webrequest.GetRequestStream();
+            Stream requeststream;
+            try
+            {
+                requeststream = webrequest.GetRequestStream();
+            }
+            catch (Exception e)
+            {
+                fileStream.Close();
+                WriterLogs.WriteLogToTxt("UpLoadFile", "WiDataCache", "WiLearningApi", 1, e.Message);
+                return CreatErrorDesc("10003", "");
+            }
 
             // The buffer is capped at the file size so a small file does not get a larger buffer.
             // For an empty file the length is 0, the first read returns 0, and the loop does not
@@ -483,13 +493,14 @@ namespace WiDataCache
                 WebRequest webRequest = WebRequest.Create(objUrl);
 
                 HttpWebRequest httpRequest = (HttpWebRequest)webRequest;
+                FileStream writeStream = null;
 
                 try
                 {
                     httpRequest.UserAgent = @"Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.2; SV1; .NET CLR 1.1.4322; .NET CLR 2.0.50727)";
                     HttpWebResponse httpResponse = (HttpWebResponse)httpRequest.GetResponse();
                     Stream stm = httpResponse.GetResponseStream();
-                    FileStream writeStream = new FileStream(fileSavePath, FileMode.Create);
+                    writeStream = new FileStream(fileSavePath, FileMode.Create);
                     byte[] arrayBytes = new byte[8192];
                     int contain = 0;
                     long numRead = 0;
@@ -530,6 +541,11 @@ namespace WiDataCache
                     }
                     WriterLogs.WriteLogToTxt("DownLoadFile", "WiDataCache", "WiLearningApi", 1, e.Message);
                     return CreatErrorDesc("10003", "");
+                }
+                finally
+                {
+                    if (writeStream != null)
+                        writeStream.Close();
                 }
             }
             return strOutPut;
