@@ -2775,8 +2775,8 @@ namespace LanvaTo.Classes
             {
                 XmlDocument doc = new XmlDocument();
                 doc.Load(strPath);
-                // The previous quiz is cleared only after the file loads. A load failure keeps the
-                // old quiz.
+                // The previous quiz is cleared only after the file loads, so a file that does not
+                // parse keeps the old quiz; an item that fails to read ends the load there.
                 quizClassMakerCollection.Clear();
                 quizClassMakerCollection.nCurIndex = 0;
 
