@@ -76,6 +76,8 @@ namespace LanvaTo
             // Sizes the window to the primary screen and shows the main key only after it has been
             // placed there; XAML keeps the key collapsed until then.
             SetFullScreenMode(true);
+            // Removed first, so a second Loaded keeps one handler.
+            SystemEvents.DisplaySettingsChanged -= new EventHandler(SystemDisplaySettingsChanged);
             SystemEvents.DisplaySettingsChanged += new EventHandler(SystemDisplaySettingsChanged);
 
             // The XAML transform is still untouched at this point, so its matrix is the key's home
