@@ -211,8 +211,8 @@ namespace WiDataCache
         }
 
         /// <summary>
-        /// Builds url?k1=v1&amp;k2=v2 from the collection in key order, with no URL-encoding of
-        /// keys or values. A null or empty collection gives back the URL unchanged.
+        /// Builds url?k1=v1&amp;k2=v2 from the collection in key order, with each value URL-encoded
+        /// and the keys as they are. A null or empty collection gives back the URL unchanged.
         /// </summary>
         private static string GetHttpParamUrl(string url, NameValueCollection strKeys)
         {
@@ -220,7 +220,7 @@ namespace WiDataCache
             if (strKeys != null)
             {
                 foreach (string strKeyParamTemp in from string key in strKeys.Keys
-                                                   select string.Format("{0}={1}", key, strKeys[key]))
+                                                   select string.Format("{0}={1}", key, Uri.EscapeDataString(strKeys[key] ?? "")))
                 {
                     // The separator goes only between pairs, so there is no leading or trailing
                     // '&'.
