@@ -8,29 +8,15 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
-using SchoolServer;
 using WiDataCache;
 using Xunit;
+using static WiDataCache.Tests.UIRequestApiTests;
 
 namespace WiDataCache.Tests
 {
     /// <summary>The download and upload queues and the transfers of WiLearingApi, against the school server stand-in.</summary>
     public class TransferTests
     {
-        private static readonly Server server = new Server();
-
-        private static string Status(object reply)
-        {
-            return XElement.Parse((string)reply).Element("status").Value;
-        }
-
-        private static void WaitFor(Func<bool> done)
-        {
-            for (int i = 0; i < 100 && !done(); i++)
-                Thread.Sleep(100);
-            Assert.True(done());
-        }
-
         private static string TempFile(string name, string text)
         {
             string path = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName, name);
@@ -97,7 +83,7 @@ namespace WiDataCache.Tests
         {
             string zip = TempFile("exam.zip", "exam");
 
-            Assert.Equal("10003", Status(Api("UpLoadFile", "http://127.0.0.1:9/paper/importExam.so", "exam", zip, new NameValueCollection { { "examType", "2" } }, null)));
+            Assert.Equal("10003", Status((string)Api("UpLoadFile", "http://127.0.0.1:9/paper/importExam.so", "exam", zip, new NameValueCollection { { "examType", "2" } }, null)));
 
             new FileStream(zip, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
         }

@@ -14,9 +14,9 @@ namespace WiDataCache.Tests
     /// <summary>The jobs of UIRequestApi, in the order 001's CDataProvider calls them, against the school server stand-in.</summary>
     public class UIRequestApiTests
     {
-        private static readonly Server server = new Server();
+        internal static readonly Server server = new Server();
 
-        private static string Status(string reply)
+        internal static string Status(string reply)
         {
             return XElement.Parse(reply).Element("status").Value;
         }
@@ -30,7 +30,7 @@ namespace WiDataCache.Tests
             return api;
         }
 
-        private static void WaitFor(Func<bool> done)
+        internal static void WaitFor(Func<bool> done)
         {
             for (int i = 0; i < 100 && !done(); i++)
                 Thread.Sleep(100);
