@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
+using SchoolServer;
 using WiDataCache;
 using Xunit;
 using static WiDataCache.Tests.UIRequestApiTests;
@@ -17,6 +18,16 @@ namespace WiDataCache.Tests
     /// <summary>The download and upload queues and the transfers of WiLearingApi, against the school server stand-in.</summary>
     public class TransferTests
     {
+        // Its own server, so that these uploads are not among those UIRequestApiTests looks through.
+        private static readonly Server server = new Server();
+
+        // The program creates the cache folder at sign-in, before anything is queued; the download
+        // worker saves its URL map there.
+        public TransferTests()
+        {
+            Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + "DataCache");
+        }
+
         private static string TempFile(string name, string text)
         {
             string path = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName, name);
@@ -59,7 +70,6 @@ namespace WiDataCache.Tests
         {
             string map = TempFile("datacache.db", "<root><File filepath=\"\" /></root>");
             typeof(CDownLoadQueue).GetMethod("ParseXmlToList", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { map });
-            Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + "DataCache");
 
             CDownLoadQueue.SaveLocalFileUrlMap();
         }
