@@ -1,4 +1,4 @@
-/* Stand-in for the native screen recorder library (ScreenRec.dll) that 003 IxvoZo imports through
+/* Stand-in for the native screen recorder library (ScreenRec.dll) that IxvoZo imports through
    CDllInvokeAPI. It keeps the recording state and writes the output file, but captures nothing:
    the file holds only an mp4 'ftyp' header. Built by .ci/run as libScreenRec.so. */
 #include <stdio.h>

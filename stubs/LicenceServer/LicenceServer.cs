@@ -1,4 +1,4 @@
-// Stand-in for the licence server that 006 WiRegister (CRegister) calls: the SerialService SOAP 1.1
+// Stand-in for the licence server that WiRegister (CRegister) calls: the SerialService SOAP 1.1
 // calls (document/literal, namespace http://tempuri.org/) at {address}/services/serialservice.asmx.
 // It always refuses: GetServerPassphrase gives the public half of an RSA key generated at start,
 // RemoteRegisterApp answers empty and RemoteUnregisterApp answers false.

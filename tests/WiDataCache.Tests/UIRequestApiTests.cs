@@ -11,7 +11,7 @@ using Xunit;
 
 namespace WiDataCache.Tests
 {
-    /// <summary>The jobs of UIRequestApi, in the order 001's CDataProvider calls them, against the school server stand-in.</summary>
+    /// <summary>The jobs of UIRequestApi, in the order LanvaTo's CDataProvider calls them, against the school server stand-in.</summary>
     public class UIRequestApiTests
     {
         internal static readonly Server server = new Server();
