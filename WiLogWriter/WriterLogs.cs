@@ -16,22 +16,19 @@ namespace WiLogWriter
         /// </summary>
         private static string GetLogDefaultSavePath()
         {
-            string res = "";
-            string exeName = Assembly.GetExecutingAssembly().GetName().Name;
+            string assemblyName = Assembly.GetExecutingAssembly().GetName().Name;
             string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
 
             // The default folder is the ApplicationData folder plus this assembly's name, created
             // on first use.
-            folderPath = folderPath + "\\" + exeName;
+            folderPath = folderPath + "\\" + assemblyName;
 
             if (!Directory.Exists(folderPath))
             {
                 Directory.CreateDirectory(folderPath);
             }
 
-            res = folderPath;
-
-            return res;
+            return folderPath;
         }
 
         /// <summary>
@@ -115,10 +112,10 @@ namespace WiLogWriter
             {
                 // One file per calendar day: the name is the local date, e.g. "2024-03-05.log", so
                 // all events of a day append to the same file.
-                string newLogSavePath = GetValidLogSavePath(logSavePath)+@"\"+GetDatatimeString(1)+ ".log";
+                string logFilePath = GetValidLogSavePath(logSavePath)+@"\"+GetDatatimeString(1)+ ".log";
 
                 // Opened in append mode, so earlier lines of the day are kept.
-                StreamWriter SW = new StreamWriter(newLogSavePath, true, Encoding.UTF8);
+                StreamWriter SW = new StreamWriter(logFilePath, true, Encoding.UTF8);
                 SW.Write(GetDatatimeString()); SW.Write('\t');
                 SW.Write(action); SW.Write('\t');
                 SW.Write(productName); SW.Write('\t');
@@ -130,13 +127,11 @@ namespace WiLogWriter
                 SW.Flush();
                 SW.Close();
                 SW.Dispose();
-                SW = null;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 // Any error, including an unwritable folder, is swallowed so logging never throws
                 // to the caller.
-                string errString = e.Message;	
             }
 
         }
