@@ -21,14 +21,14 @@ namespace WiRegister {
         /// </summary>
         private string CheckLocalLanguage() {
             // get local language string
-            string strRes = System.Globalization.CultureInfo.CurrentUICulture.ToString();
+            string strCulture = System.Globalization.CultureInfo.CurrentUICulture.ToString();
 
             // check language value
-            if (strRes == "zh-CN" || strRes == "zh-SG")
+            if (strCulture == "zh-CN" || strCulture == "zh-SG")
                 return "zh-CN";
-            else if (strRes.Contains("zh-"))
+            else if (strCulture.Contains("zh-"))
                 return "zh-TW";
-            else if (strRes.Contains("en-"))
+            else if (strCulture.Contains("en-"))
                 return "en-US";
             else
                 return "en-US";
