@@ -38,10 +38,10 @@ namespace LanvaTo.Classes
             RaiseEvent(newEvent);
         }
 
-        private bool checkPointInCircle(Point center, double refer, Point point)
+        private bool checkPointInCircle(Point center, double radius, Point point)
         {
             var dis = Math.Sqrt(Math.Pow(center.X - point.X, 2) + Math.Pow(center.Y - point.Y, 2));
-            if (dis < refer)
+            if (dis < radius)
                 return true;
 
             return false;
