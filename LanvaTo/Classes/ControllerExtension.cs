@@ -33,14 +33,14 @@ namespace LanvaTo.Classes
             // The handler is subscribed before any Source is set, so no completion is missed.
             ImageQueue.OnComplate+=new ImageQueue.ComplateDelegate(ImageQueue_OnComplate);
         }
-        static void ImageQueue_OnComplate(Image i, string u, BitmapImage b)
+        static void ImageQueue_OnComplate(Image image, string url, BitmapImage bitmap)
         {
-            if (b == null)
+            if (bitmap == null)
             {
                 // On failure, the failure text goes into the first TextBlock in the same Grid.
-                if (i.Parent is Grid)
+                if (image.Parent is Grid)
                 {
-                    Grid grid = i.Parent as Grid;
+                    Grid grid = image.Parent as Grid;
                     foreach (var item in grid.Children)
                     {
                         if (item is TextBlock && item != null)
@@ -54,18 +54,18 @@ namespace LanvaTo.Classes
                 return; 
             }
             //加载成功!!!
-            string uri = GetSource(i);
+            string source = GetSource(image);
             // A load finishes after the queue wait, so the Source may have changed meanwhile. The
             // bitmap is applied only if it still matches the URL it was loaded for.
-            if (uri == u.ToString())
+            if (source == url)
             { 
-                i.Source=b;
-                if (i.Parent is Grid)
+                image.Source=bitmap;
+                if (image.Parent is Grid)
                 {
                     // Only the first Image child of the grid is collapsed. The first TextBlock is
                     // collapsed next and the scan stops there.
                     bool visible = true;
-                    Grid grid = i.Parent as Grid;
+                    Grid grid = image.Parent as Grid;
                     foreach (var item in grid.Children)
                     {
                         if (item is Image && item != null)
@@ -96,7 +96,7 @@ namespace LanvaTo.Classes
     /// </summary>
     public static class ImageQueue
     {
-        public delegate void ComplateDelegate(Image i, string u, BitmapImage b);
+        public delegate void ComplateDelegate(Image image, string url, BitmapImage bitmap);
         public static event ComplateDelegate OnComplate;
         class ImageQueueInfo
         {
