@@ -205,7 +205,7 @@ namespace LanvaTo.Classes
                         }
 
                     }
-                    catch (System.Exception ex)
+                    catch (System.Exception)
                     {
                         // On any exception, completion is raised with a null bitmap so the failure
                         // text is shown.
@@ -269,14 +269,14 @@ namespace LanvaTo.Classes
             int dot = url.LastIndexOf(".");
             string ext = dot >= 0 ? url.Substring(dot, url.Length - dot) : "";
 
-            string ex = ext.Trim();
+            string trimmedExt = ext.Trim();
             // This comparison is case-sensitive, so ".JPG" takes the non-image branch.
-            if (string.Compare(ex, ".jpg")==0 || string.Compare(ex, ".jpeg")==0 || string.Compare(ex, ".png")==0
-                || string.Compare(ex, ".bmp") ==0 ||string.Compare(ex, ".gif")==0)
+            if (string.Compare(trimmedExt, ".jpg")==0 || string.Compare(trimmedExt, ".jpeg")==0 || string.Compare(trimmedExt, ".png")==0
+                || string.Compare(trimmedExt, ".bmp") ==0 ||string.Compare(trimmedExt, ".gif")==0)
                 {
                 lock (Stacks)
                 {
-                    bool b = false;
+                    bool found = false;
                     // There is at most one pending entry per Image. A newer URL overwrites the
                     // queued one, so only the latest Source is loaded. No Set is needed because
                     // that entry is already waiting.
@@ -285,10 +285,10 @@ namespace LanvaTo.Classes
                         if (item.image.Equals(img))
                         {
                             item.url = url;
-                            b = true;
+                            found = true;
                         }
                     }
-                    if (!b)
+                    if (!found)
                     {
                         Stacks.Enqueue(new ImageQueueInfo { image = img, url = url});
                         autoEvent.Set();
