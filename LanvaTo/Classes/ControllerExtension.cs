@@ -103,7 +103,7 @@ namespace LanvaTo.Classes
             public Image image { set; get; }
             public string url { set; get; }
         }
-        static Queue<ImageQueueInfo> Stacks = new Queue<ImageQueueInfo>();
+        static Queue<ImageQueueInfo> PendingImages = new Queue<ImageQueueInfo>();
          
         /// <summary>
         /// 队列事件
@@ -129,11 +129,11 @@ namespace LanvaTo.Classes
 
                 // The lock covers only the dequeue. The download runs outside it, so Queue callers
                 // are not blocked by slow loads.
-                lock (Stacks)
+                lock (PendingImages)
                 {
-                    if (Stacks.Count > 0)
+                    if (PendingImages.Count > 0)
                     {
-                        info = Stacks.Dequeue();
+                        info = PendingImages.Dequeue();
                     }
                 }
                 if (info != null)
@@ -225,7 +225,7 @@ namespace LanvaTo.Classes
 
                 }
 
-                if (Stacks.Count <= 0)
+                if (PendingImages.Count <= 0)
                 {
                     // autoEvent starts signalled, so the first pass does not block. After that,
                     // the thread sleeps here until Queue enqueues something and calls Set.
@@ -274,13 +274,13 @@ namespace LanvaTo.Classes
             if (string.Compare(trimmedExt, ".jpg")==0 || string.Compare(trimmedExt, ".jpeg")==0 || string.Compare(trimmedExt, ".png")==0
                 || string.Compare(trimmedExt, ".bmp") ==0 ||string.Compare(trimmedExt, ".gif")==0)
                 {
-                lock (Stacks)
+                lock (PendingImages)
                 {
                     bool found = false;
                     // There is at most one pending entry per Image. A newer URL overwrites the
                     // queued one, so only the latest Source is loaded. No Set is needed because
                     // that entry is already waiting.
-                    foreach (var item in Stacks)
+                    foreach (var item in PendingImages)
                     {
                         if (item.image.Equals(img))
                         {
@@ -290,7 +290,7 @@ namespace LanvaTo.Classes
                     }
                     if (!found)
                     {
-                        Stacks.Enqueue(new ImageQueueInfo { image = img, url = url});
+                        PendingImages.Enqueue(new ImageQueueInfo { image = img, url = url});
                         autoEvent.Set();
                     }
                 }
