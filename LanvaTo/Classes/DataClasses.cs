@@ -688,8 +688,7 @@ namespace LanvaTo.Classes
                 // Concatenating with an empty string turns a null _answer into "", so text is
                 // never null. text raises no notification, so views bound to it are not told when
                 // Answer changes.
-                string strText = "";
-                _text = strText + _answer;
+                _text = "" + _answer;
                 return _text; }
         }
 
