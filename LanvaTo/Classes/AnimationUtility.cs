@@ -428,7 +428,7 @@ namespace LanvaTo.Classes
                 // Covers the case where a single animation clock raises the event directly.
                 if (sender is AnimationClock)
                 {
-                    AnimationTimeline ani = (sender as AnimationClock).Timeline as AnimationTimeline;
+                    AnimationTimeline ani = (sender as AnimationClock).Timeline;
                     Object target = Storyboard.GetTarget(ani);
                     OnAnimationCompleted((target as UIElement));
                 }
