@@ -132,7 +132,7 @@ namespace LanvaTo.Classes
         public static extern IntPtr fl_getGradeList([MarshalAs(UnmanagedType.LPTStr)] string schoolid, [MarshalAs(UnmanagedType.LPTStr)] string weburl);
 
         [DllImport("DorvoRa Ctrl.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
-        public static extern IntPtr fl_getClassList([MarshalAs(UnmanagedType.LPTStr)] string schoolid, [MarshalAs(UnmanagedType.LPTStr)] string gridid, [MarshalAs(UnmanagedType.LPTStr)] string weburl);
+        public static extern IntPtr fl_getClassList([MarshalAs(UnmanagedType.LPTStr)] string schoolid, [MarshalAs(UnmanagedType.LPTStr)] string gradeid, [MarshalAs(UnmanagedType.LPTStr)] string weburl);
 
         [DllImport("DorvoRa Ctrl.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr fl_getTeacherList([MarshalAs(UnmanagedType.LPTStr)] string classid, [MarshalAs(UnmanagedType.LPTStr)] string weburl);
@@ -207,7 +207,7 @@ namespace LanvaTo.Classes
         public static extern int fl_removeStudentScoreByRecord(int nRecordID);      
 
         [DllImport("DorvoRa Ctrl.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
-        public static extern int fl_CreateXLS([MarshalAs(UnmanagedType.LPTStr)] string pszFile, int nMode, [MarshalAs(UnmanagedType.LPTStr)] string nTeacherName, [MarshalAs(UnmanagedType.LPTStr)] string nSubject, [MarshalAs(UnmanagedType.LPTStr)] string nClass);
+        public static extern int fl_CreateXLS([MarshalAs(UnmanagedType.LPTStr)] string pszFile, int nMode, [MarshalAs(UnmanagedType.LPTStr)] string strTeacherName, [MarshalAs(UnmanagedType.LPTStr)] string strSubject, [MarshalAs(UnmanagedType.LPTStr)] string strClass);
 
         [DllImport("DorvoRa Ctrl.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
         public static extern int fl_doEncouragement(int nType, int nLanguage);
@@ -604,12 +604,12 @@ namespace LanvaTo.Classes
             return fl_getGradeList(schoolid, weburl);
         }
 
-        public static IntPtr ID_getClassList(string schoolid, string gridid, string weburl)
+        public static IntPtr ID_getClassList(string schoolid, string gradeid, string weburl)
         {
             if (!bInitialUPnP)
                 return IntPtr.Zero;
 
-            return fl_getClassList(schoolid, gridid, weburl);
+            return fl_getClassList(schoolid, gradeid, weburl);
         }
 
         public static IntPtr ID_getTeacherList(string classid, string weburl)
@@ -831,14 +831,14 @@ namespace LanvaTo.Classes
             return fl_removeStudentScoreByRecord(nRecordID);
         }
                 
-        public static int ID_CreateXLS(string pszFile, int nMode, string nTeacherName, string nSubject, string nClass)
+        public static int ID_CreateXLS(string pszFile, int nMode, string strTeacherName, string strSubject, string strClass)
         {
             // Returns 1 when uninitialised. No file is written in that case, even though the
             // result may look like a success code to a caller.
             if (!bInitialUPnP)
                 return 1;
 
-            return fl_CreateXLS(pszFile, nMode, nTeacherName, nSubject, nClass);
+            return fl_CreateXLS(pszFile, nMode, strTeacherName, strSubject, strClass);
         }
         
         public static int ID_doEncouragement(int nType, int nLanguage)
