@@ -122,10 +122,8 @@ namespace WiSelection
         /// </summary>
         private int GetRandomNumber(int min, int max)
         {
-            int num = 0;
-            Random number = new Random(FunUtility.GetRandomSeed());
-            num = number.Next(min, max);
-            return num;
+            Random random = new Random(FunUtility.GetRandomSeed());
+            return random.Next(min, max);
         }
 
 
@@ -279,8 +277,7 @@ namespace WiSelection
             }
             SetUIDefaultShow();
 
-            XDocument tmpDoc = XDocument.Parse(doc);
-            dataSource.SetDataSource(tmpDoc, this.img_show);
+            dataSource.SetDataSource(XDocument.Parse(doc), this.img_show);
             InitalizeRandomList(dataSource.length);
 
             //转小球过程
@@ -345,14 +342,14 @@ namespace WiSelection
 
         /// <summary>
         /// Spreads the slowdown over 3 to 7 steps by integer division. For example, with speed 20
-        /// and num 5, stopstep is (300-20)/5 = 56, and the delay goes 76, 132, 188, 244, 300, 356,
+        /// and stepCount 5, stopstep is (300-20)/5 = 56, and the delay goes 76, 132, 188, 244, 300, 356,
         /// stopping on the sixth step.
         /// </summary>
         public void StopRandomAction()
         {
             isReadyStop = true;
-            int num = GetRandomNumber(3, 8);
-            stopstep = (stopspeed - speed) / num;
+            int stepCount = GetRandomNumber(3, 8);
+            stopstep = (stopspeed - speed) / stepCount;
         }
 
         /// <summary>
@@ -369,24 +366,24 @@ namespace WiSelection
                 bw.CancelAsync();
             }
 
-            int num = vIndex;
+            int chosenIndex = vIndex;
             isRunning = false;
 
-            if (num == -1)
+            if (chosenIndex == -1)
             {
-                num = GetRandomIndex();
+                chosenIndex = GetRandomIndex();
             }
 
-            if (num > -1 )
+            if (chosenIndex > -1 )
             {
-                if (num != vIndex)
+                if (chosenIndex != vIndex)
                 {
-                    SetCurrentData(num);
+                    SetCurrentData(chosenIndex);
                 }
 
-                if (!dataSource.getAt(num).isLoading)
+                if (!dataSource.getAt(chosenIndex).isLoading)
                 {
-                    ImageQueue.SetUrgent(img_show, dataSource.getAt(num).url);
+                    ImageQueue.SetUrgent(img_show, dataSource.getAt(chosenIndex).url);
                 }
             }
         }
@@ -397,10 +394,10 @@ namespace WiSelection
         /// </summary>
         public int GetRandomIndex()
         {
-            int num = FunUtility.getRandomNumber(0, 5);
+            int randomIndex = FunUtility.getRandomNumber(0, 5);
             while (dataSource.length > 5)
             {
-                return num;
+                return randomIndex;
             }
 
             return 0;
@@ -415,8 +412,8 @@ namespace WiSelection
             int length = dataSource.length;
             for (int i = 0; i < length; i++)
             {
-                int num2 = GetRandomNumber(0, length);
-                SwapDataIndex(ref randomIndexList, i, num2);
+                int j = GetRandomNumber(0, length);
+                SwapDataIndex(ref randomIndexList, i, j);
             }
         }
 
@@ -660,9 +657,7 @@ namespace WiSelection
         {
             UIElement root = (((this.Parent as FrameworkElement).Parent as FrameworkElement).Parent as UIElement);
             var transform = control.TransformToAncestor(root);
-            System.Windows.Point point = transform.Transform(new System.Windows.Point(0, 0));
-
-            return point;
+            return transform.Transform(new System.Windows.Point(0, 0));
         }
 
         /// <summary>
