@@ -51,7 +51,7 @@ namespace WiSelection
 
               
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
             return null;

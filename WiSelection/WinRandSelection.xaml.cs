@@ -73,9 +73,8 @@ namespace WiSelection
                 // Putting the saved matrix back discards any transform applied since loading.
                 this.RenderTransform = new System.Windows.Media.MatrixTransform(originMatrix);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string test = ex.Message;
             }
         }
 
