@@ -32,20 +32,20 @@ namespace WiSelection
         }
   
      
-        public delegate void ComplateDelegate(Image i, String u , BitmapImage b);
+        public delegate void ComplateDelegate(Image image, String url , BitmapImage bitmap);
         public static event ComplateDelegate OnComplete;
 
         private static AutoResetEvent autoEvent;
         private static Queue<ImageInfo> ImageList = new Queue<ImageInfo>();
         private static Queue<ImageInfo> UrgentImageList = new Queue<ImageInfo>();
-        private static ArrayCollection<ImageSourceInfo> ImageCashList = new ArrayCollection<ImageSourceInfo>();
+        private static ArrayCollection<ImageSourceInfo> ImageCacheList = new ArrayCollection<ImageSourceInfo>();
 
         static ImageQueue() 
         {
             // Starts signaled, so the first wait passes at once and the loop checks the queues
             // before it blocks.
             autoEvent = new AutoResetEvent(true);
-            Thread downloader = new Thread(new ThreadStart(DowndloadImage));
+            Thread downloader = new Thread(new ThreadStart(DownloadImage));
             downloader.Name = "Download Image";
             downloader.IsBackground = true;
             downloader.Start();
@@ -68,7 +68,7 @@ namespace WiSelection
             return false;
          
         }
-        private static void DowndloadImage()
+        private static void DownloadImage()
         {
             while (true)
             {
@@ -133,10 +133,10 @@ namespace WiSelection
 
                                  //The WPF Image was bind a url Path , and download image resource by the url path and set the source property.
                                  imgInfo.image.Dispatcher.BeginInvoke(
-                                      (Action<ImageInfo, BitmapImage>)delegate(ImageInfo imgInfo1 , BitmapImage imgSource)
+                                      (Action<ImageInfo, BitmapImage>)delegate(ImageInfo info , BitmapImage imgSource)
                                       {
                                           if (OnComplete != null)
-                                              OnComplete(imgInfo1.image, imgInfo1.url, imgSource );
+                                              OnComplete(info.image, info.url, imgSource );
                                       },
                                      imgInfo, img
                                  );
@@ -213,7 +213,7 @@ namespace WiSelection
             }
         }
     
-        #region Cash
+        #region Cache
         /// <summary>
         /// The same URL is stored once; the first bitmap stored for it is kept.
         /// </summary>
@@ -222,11 +222,11 @@ namespace WiSelection
             if (String.IsNullOrEmpty(url))
                 return;
 
-            lock (ImageCashList)
+            lock (ImageCacheList)
             {
                 if (GetElementIndex(url) < 0)
                 {
-                    ImageCashList.AddItem(new ImageSourceInfo { url = url, bitmap = bmp });
+                    ImageCacheList.AddItem(new ImageSourceInfo { url = url, bitmap = bmp });
                 }
             }
         }
@@ -239,7 +239,7 @@ namespace WiSelection
 
             if (index >= 0)
             {
-                return ImageCashList.Collection[index].bitmap;
+                return ImageCacheList.Collection[index].bitmap;
             }
 
             return result;
@@ -254,11 +254,11 @@ namespace WiSelection
         {
             int result = -1;
 
-            lock (ImageCashList)
+            lock (ImageCacheList)
             {
-                for (int i = 0; i < ImageCashList.Collection.Count; ++i)
+                for (int i = 0; i < ImageCacheList.Collection.Count; ++i)
                 {
-                    if (ImageCashList.Collection[i].url == url)
+                    if (ImageCacheList.Collection[i].url == url)
                     {
                         return i;
                     }
