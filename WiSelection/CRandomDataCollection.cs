@@ -17,7 +17,7 @@ namespace WiSelection
          private string _stuID = "";
          private string _name = "";
          private string _url = "";
-         private Boolean _isLoading = false;
+         private Boolean _isLoaded = false;
          private BitmapImage _bitmap = null;
 
          public int index
@@ -81,15 +81,15 @@ namespace WiSelection
          /// True once a downloaded photo exists for this URL, so the cached photo is shown instead
          /// of the rendered name.
          /// </summary>
-         public Boolean isLoading
+         public Boolean isLoaded
          {
              get
              {
-                 return _isLoading;
+                 return _isLoaded;
              }
              set
              {
-                 _isLoading = value;
+                 _isLoaded = value;
              }
          }
          public BitmapImage bitmap
@@ -161,9 +161,9 @@ namespace WiSelection
              {
                  if (_dataSource.Collection[i].url == url)
                  {
-                     if (!_dataSource.Collection[i].isLoading)
+                     if (!_dataSource.Collection[i].isLoaded)
                      {
-                         _dataSource.Collection[i].isLoading = true;
+                         _dataSource.Collection[i].isLoaded = true;
                         
                          if (_currentIndex == i)
                          {
@@ -188,7 +188,7 @@ namespace WiSelection
          {
              BitmapImage img = null;
 
-             if (dataSource[index].isLoading)
+             if (dataSource[index].isLoaded)
              {
                  img = ImageQueue.GetElement(dataSource[index].url);
              }
@@ -203,9 +203,9 @@ namespace WiSelection
          }
 
 
-         void  ImageQueue_OnComplete(Image img , string u , BitmapImage b)
+         void  ImageQueue_OnComplete(Image img , string url , BitmapImage bitmap)
          {
-             UpdateURLImageSource(u, b, img);
+             UpdateURLImageSource(url, bitmap, img);
          }
 
          /// <summary>
@@ -266,7 +266,7 @@ namespace WiSelection
                        // download event.
                        if (ImageQueue.CheckCacheExist(model.url))
                        {
-                           model.isLoading = true;
+                           model.isLoaded = true;
                        }
 
                          _dataSource.AddItem(model);

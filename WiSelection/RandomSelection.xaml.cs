@@ -381,7 +381,7 @@ namespace WiSelection
                     SetCurrentData(chosenIndex);
                 }
 
-                if (!dataSource.getAt(chosenIndex).isLoading)
+                if (!dataSource.getAt(chosenIndex).isLoaded)
                 {
                     ImageQueue.SetUrgent(img_show, dataSource.getAt(chosenIndex).url);
                 }
