@@ -223,7 +223,7 @@ namespace WiSelection
 
              // Every child element of root counts as one person whatever its tag; a missing root
              // element throws.
-             var dataList = doc.Element("root").Elements().Select(dataTable => dataTable);
+             var dataList = doc.Element("root").Elements();
             
              CRandomDataModel model;
 
