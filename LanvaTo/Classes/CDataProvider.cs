@@ -550,13 +550,13 @@ namespace LanvaTo.Classes
             }
 
             int nScoreValue = Convert.ToInt32(si.Score);
-            int nAllottedCOre = Convert.ToInt32(si.AllotteScore);
+            int nAllottedScore = Convert.ToInt32(si.AllotteScore);
             // The rate is the score over the allotted score, 0 when nothing is allotted. A score
             // of 85 of 100 gives 0.85.
-            si.fScoreRate = nAllottedCOre == 0 ? 0 : (nScoreValue * 1.00) / nAllottedCOre;
+            si.fScoreRate = nAllottedScore == 0 ? 0 : (nScoreValue * 1.00) / nAllottedScore;
             nScoreValue = Convert.ToInt32(si.TodayScore);
-            nAllottedCOre = Convert.ToInt32(si.TodayAllotteScore);
-            si.fTodayScoreRate = nAllottedCOre == 0 ? 0 : (nScoreValue * 1.00) / nAllottedCOre;
+            nAllottedScore = Convert.ToInt32(si.TodayAllotteScore);
+            si.fTodayScoreRate = nAllottedScore == 0 ? 0 : (nScoreValue * 1.00) / nAllottedScore;
             si.bEditMode = false;
 
             // Saving phrases is turned off once six or more phrases exist.
@@ -794,8 +794,8 @@ namespace LanvaTo.Classes
             if (nType == 1) //按成绩分组
             {
                 // The sort is ascending, so group 1 gets the lowest scores.
-                var collectionSortByAge = from s in studentCollection orderby s.nScore select s;
-                GenerateGroupList<CStudentInfo>(gList, collectionSortByAge, groupNum);
+                var collectionSortByScore = from s in studentCollection orderby s.nScore select s;
+                GenerateGroupList<CStudentInfo>(gList, collectionSortByScore, groupNum);
             }
             else if (nType == 2)//随机分组
             {
@@ -822,20 +822,20 @@ namespace LanvaTo.Classes
             // 5 groups that is 5, 5, 5, 4, 4. sList must hold the same number of items as
             // studentCollection, or ElementAt runs past its end.
             int nItemNumPerGroup = studentCollection.Count / gNum;
-            int nWithDevNum = studentCollection.Count % gNum;
+            int nRemainderNum = studentCollection.Count % gNum;
 
-            int nDetectNum = 0;
+            int nGroupIndex = 0;
             int nCurNum = 0;
-            if (nDetectNum < nWithDevNum)
+            if (nGroupIndex < nRemainderNum)
                 nCurNum = nItemNumPerGroup + 1;
             else
                 nCurNum = nItemNumPerGroup;
 
-            int nSecNum = nCurNum;
+            int nFilledNum = nCurNum;
 
             for (int i = 0; i < sList.Count();)
             {
-                CGroupInfo gi = groupList.ElementAt(nDetectNum);
+                CGroupInfo gi = groupList.ElementAt(nGroupIndex);
                 for (int j = 0; j < nCurNum; j++)
                 {
                     // Items are cast to CStudentInfo whatever T is. A sequence of any other type
@@ -845,9 +845,9 @@ namespace LanvaTo.Classes
                     gi.studentList.Add(si);
                 }
 
-                nSecNum = nCurNum;
-                nDetectNum++;
-                if (nDetectNum < nWithDevNum)
+                nFilledNum = nCurNum;
+                nGroupIndex++;
+                if (nGroupIndex < nRemainderNum)
                     nCurNum = nItemNumPerGroup + 1;
                 else
                     nCurNum = nItemNumPerGroup;
@@ -855,7 +855,7 @@ namespace LanvaTo.Classes
 
                 // Move past the students of the group just filled. nCurNum has already been
                 // changed to the size of the next group.
-                i = i + nSecNum;
+                i = i + nFilledNum;
             }
         }
 
