@@ -942,23 +942,23 @@ namespace LanvaTo.Classes
                 string strItem = contentNode.InnerText;
                 // groupid is 1-based and is used as a position in groupCollection. Group 3 is
                 // element 2.
-                int num = Convert.ToInt32(strItem);
-                num--;
-                CGroupInfo gi = groupCollection.ElementAt(num);
+                int nIndex = Convert.ToInt32(strItem);
+                nIndex--;
+                CGroupInfo gi = groupCollection.ElementAt(nIndex);
 
                 contentNode = item.SelectSingleNode("answer");
                 gi.strAnswer = contentNode.InnerText;
 
-                XmlNode addtionItem = item.SelectSingleNode("additioninfo/track");
-                if (addtionItem != null)
+                XmlNode additionItem = item.SelectSingleNode("additioninfo/track");
+                if (additionItem != null)
                 {
-                    gi.strAdditionTrack = addtionItem.InnerText;
+                    gi.strAdditionTrack = additionItem.InnerText;
                 }
 
-                addtionItem = item.SelectSingleNode("additioninfo/background");
-                if (addtionItem != null)
+                additionItem = item.SelectSingleNode("additioninfo/background");
+                if (additionItem != null)
                 {
-                    gi.strAdditionBg = addtionItem.InnerText;
+                    gi.strAdditionBg = additionItem.InnerText;
                 }
 
                 if (gi.strAnswer.Length > 0)
@@ -992,25 +992,25 @@ namespace LanvaTo.Classes
                 XmlNode item = nodeList.Item(i);
                 XmlNode contentNode = item.SelectSingleNode("studentid");
                 string strItem = contentNode.InnerText;
-                int num = Convert.ToInt32(strItem);
-                num--;
+                int nIndex = Convert.ToInt32(strItem);
+                nIndex--;
                 // studentid is 1-based and is used as a position in studentCollection, not matched
                 // against id. The collection must keep the order the server numbers students in.
-                CStudentInfo si = studentCollection.ElementAt(num);
+                CStudentInfo si = studentCollection.ElementAt(nIndex);
 
                 contentNode = item.SelectSingleNode("answer");
                 si.AnswerURL = contentNode.InnerText;
 
-                XmlNode addtionItem = item.SelectSingleNode("additioninfo/track");
-                if(addtionItem != null)
+                XmlNode additionItem = item.SelectSingleNode("additioninfo/track");
+                if(additionItem != null)
                 {
-                    si.strAdditionTrack = addtionItem.InnerText;
+                    si.strAdditionTrack = additionItem.InnerText;
                 }
 
-                addtionItem = item.SelectSingleNode("additioninfo/background");
-                if (addtionItem != null)
+                additionItem = item.SelectSingleNode("additioninfo/background");
+                if (additionItem != null)
                 {
-                    si.strAdditionBg = addtionItem.InnerText;
+                    si.strAdditionBg = additionItem.InnerText;
                 }
                 if (si.AnswerURL.Length > 0)
                 {
@@ -1053,7 +1053,7 @@ namespace LanvaTo.Classes
 
             CAnswerCollection acTmpList = new CAnswerCollection();
 
-            CAnswerInfo tmpInfo = new CAnswerInfo();
+            CAnswerInfo blankInfo = new CAnswerInfo();
 
             for (int i = 0; i < nAnswerCount; i++)
             {
@@ -1108,12 +1108,12 @@ namespace LanvaTo.Classes
                 {
                     if (strAnswer == "")
                     {
-                        tmpInfo.nCount++;
-                        if (tmpInfo.nCount > 1)
-                            tmpInfo.strMember += ", " + strMember;
+                        blankInfo.nCount++;
+                        if (blankInfo.nCount > 1)
+                            blankInfo.strMember += ", " + strMember;
                         else
                         {
-                            tmpInfo.strMember += strMember;
+                            blankInfo.strMember += strMember;
                         }
                     }
                     else
@@ -1176,16 +1176,16 @@ namespace LanvaTo.Classes
                     ac.Add(ai);
                 }
             }
-            if (tmpInfo.nCount > 0)
+            if (blankInfo.nCount > 0)
             {
                 // The blank-answer entry always gets nIndex 15 and is added after the sorted
                 // answers.
-                tmpInfo.nIndex = 15;
-                float f1 = tmpInfo.nCount;
+                blankInfo.nIndex = 15;
+                float f1 = blankInfo.nCount;
                 float f2 = nAnswerCount;
                 float fD = f1 / f2;
-                tmpInfo.Ratio = string.Format("{0:P}", fD);
-                ac.Add(tmpInfo);
+                blankInfo.Ratio = string.Format("{0:P}", fD);
+                ac.Add(blankInfo);
             }
 
             return ac;
@@ -1213,7 +1213,7 @@ namespace LanvaTo.Classes
 
             CAnswerCollection acTmpList = new CAnswerCollection();
 
-            CAnswerInfo tmpInfo = new CAnswerInfo();
+            CAnswerInfo blankInfo = new CAnswerInfo();
 
             for (int i = 0; i < nAnswerCount; i++)
             {
@@ -1263,12 +1263,12 @@ namespace LanvaTo.Classes
                 {
                     if (strAnswer == "")
                     {
-                        tmpInfo.nCount++;
-                        if (tmpInfo.nCount > 1)
-                            tmpInfo.strMember += ", " + strMember;
+                        blankInfo.nCount++;
+                        if (blankInfo.nCount > 1)
+                            blankInfo.strMember += ", " + strMember;
                         else
                         {
-                            tmpInfo.strMember += strMember;
+                            blankInfo.strMember += strMember;
                         }
                     }
                     else
@@ -1330,14 +1330,14 @@ namespace LanvaTo.Classes
                     ac.Add(ai);
                 }
             }
-            if (tmpInfo.nCount > 0)
+            if (blankInfo.nCount > 0)
             {
-                tmpInfo.nIndex = 15;
-                float f1 = tmpInfo.nCount;
+                blankInfo.nIndex = 15;
+                float f1 = blankInfo.nCount;
                 float f2 = nAnswerCount;
                 float fD = f1 / f2;
-                tmpInfo.Ratio = string.Format("{0:P}", fD);
-                ac.Add(tmpInfo);
+                blankInfo.Ratio = string.Format("{0:P}", fD);
+                ac.Add(blankInfo);
             }
 
             return ac;
@@ -1364,7 +1364,7 @@ namespace LanvaTo.Classes
 
             CAnswerCollection acTmpList = new CAnswerCollection();
 
-            CAnswerInfo tmpInfo = new CAnswerInfo();
+            CAnswerInfo blankInfo = new CAnswerInfo();
 
             for (int i = 0; i < nAnswerCount; i++)
             {
@@ -1414,12 +1414,12 @@ namespace LanvaTo.Classes
                 {
                     if (strAnswer == "")
                     {
-                        tmpInfo.nCount++;
-                        if (tmpInfo.nCount > 1)
-                            tmpInfo.strMember += ", " + strMember;
+                        blankInfo.nCount++;
+                        if (blankInfo.nCount > 1)
+                            blankInfo.strMember += ", " + strMember;
                         else
                         {
-                            tmpInfo.strMember += strMember;
+                            blankInfo.strMember += strMember;
                         }
                     }
                     else
@@ -1481,14 +1481,14 @@ namespace LanvaTo.Classes
                     ac.Add(ai);
                 }
             }
-            if (tmpInfo.nCount > 0)
+            if (blankInfo.nCount > 0)
             {
-                tmpInfo.nIndex = 15;
-                float f1 = tmpInfo.nCount;
+                blankInfo.nIndex = 15;
+                float f1 = blankInfo.nCount;
                 float f2 = nAnswerCount;
                 float fD = f1 / f2;
-                tmpInfo.Ratio = string.Format("{0:P}", fD);
-                ac.Add(tmpInfo);
+                blankInfo.Ratio = string.Format("{0:P}", fD);
+                ac.Add(blankInfo);
             }
 
             return ac;
@@ -1569,8 +1569,8 @@ namespace LanvaTo.Classes
         public static bool GetAnswerByStudent(int tokenID, int itemID, CGroupInfo gi)
         {
             // The group query takes type 1 for a system group and 2 for a local group.
-            int nStudent = Convert.ToInt32(gi.GroupID);
-            IntPtr ptr = CInvokeDll.ID_getGroupQuizResult(tokenID, itemID, nStudent, gi.bSysGroup ? 1 : 2);
+            int nGroup = Convert.ToInt32(gi.GroupID);
+            IntPtr ptr = CInvokeDll.ID_getGroupQuizResult(tokenID, itemID, nGroup, gi.bSysGroup ? 1 : 2);
             string strResult = Marshal.PtrToStringAuto(ptr);
 
             if (string.IsNullOrEmpty(strResult))
@@ -1652,11 +1652,11 @@ namespace LanvaTo.Classes
                 for (int k = 0; k < nStuCount; k++)
                 {
                     XmlNode contentStu = studentNodeList.Item(k);
-                    String strSrf = contentStu.InnerText;
+                    String strId = contentStu.InnerText;
                     // Local group members are also taken by 1-based position in studentCollection.
-                    int nR = Convert.ToInt32(strSrf);
-                    nR--;
-                    CStudentInfo si = studentCollection.ElementAt(nR);
+                    int nIndex = Convert.ToInt32(strId);
+                    nIndex--;
+                    CStudentInfo si = studentCollection.ElementAt(nIndex);
                     si.bAnswer = true;
 
                     XmlElement xe = contentStu as XmlElement;
