@@ -2433,13 +2433,13 @@ namespace LanvaTo.Classes
                     // | 4 = 5, so a correct answer is compared as a set of letters, not as a
                     // string. A letter past F resets the value to 0, but later letters in the same
                     // string are still ORed in. In number mode '1' to '6' map as A to F do.
-                    int num = qi.bNumber ? cValue[i] - '1' : cValue[i] - 'A';
-                    if (num > 5)
+                    int nOffset = qi.bNumber ? cValue[i] - '1' : cValue[i] - 'A';
+                    if (nOffset > 5)
                     {
                         correctValue = 0;
                     }
                     else
-                        correctValue |= MaskList[num];
+                        correctValue |= MaskList[nOffset];
                 }
 
                 int nCount = 0;
@@ -2526,13 +2526,13 @@ namespace LanvaTo.Classes
 
                             if (strAnswer == "1")
                             {
-                                CAnswerResultType at1 = artlist.ElementAt(0);
-                                at1.nAnswerCount++;
+                                CAnswerResultType tArt = artlist.ElementAt(0);
+                                tArt.nAnswerCount++;
                             }
                             else if (strAnswer == "0")
                             {
-                                CAnswerResultType at2 = artlist.ElementAt(1);
-                                at2.nAnswerCount++;
+                                CAnswerResultType fArt = artlist.ElementAt(1);
+                                fArt.nAnswerCount++;
                             }
                             else //客观题答案为空
                             {
@@ -2541,32 +2541,32 @@ namespace LanvaTo.Classes
                         }
                         else
                         {
-                            Int32 correctValue = 0;
+                            Int32 answerValue = 0;
                             if (string.IsNullOrEmpty(strAnswer))
                             {
                                 // A blank answer goes into the shared N/A bucket with mask 0. It
                                 // is not merged into artlist.
-                                art.nAnswerMask = correctValue;
+                                art.nAnswerMask = answerValue;
                                 art.nAnswerCount++;
                                 continue;
                             }
                             char[] cValue = strAnswer.ToCharArray();
                             for (int k = 0; k < cValue.Count(); k++)
                             {
-                                int num = 0;
+                                int nOffset = 0;
                                 if (qzInfo.bNumber)
                                 {
                                     // In number mode '1' maps to bit 0. "13" gives the same mask,
                                     // 5, as "AC" does in letter mode.
-                                    num = cValue[k] - '1';
+                                    nOffset = cValue[k] - '1';
                                 }
                                 else
                                 {
-                                    num = cValue[k] - 'A';
+                                    nOffset = cValue[k] - 'A';
                                 }
                                 // Repeated characters OR the same bit again, so "AAB" counts as
                                 // the same answer as "AB".
-                                correctValue |= MaskList[num];
+                                answerValue |= MaskList[nOffset];
                             }
 
                             bool bDetect = false;
@@ -2579,7 +2579,7 @@ namespace LanvaTo.Classes
                                 // The loop does not stop at a match. This is harmless only because
                                 // each mask is added to artlist once, through the !bDetect branch.
                                 cart = artlist.ElementAt(k);
-                                if (cart.nAnswerMask == correctValue)
+                                if (cart.nAnswerMask == answerValue)
                                 {
                                     bDetect = true;
                                     //增加一个统计值
@@ -2593,7 +2593,7 @@ namespace LanvaTo.Classes
                             {
                                 CAnswerResultType newArt = new CAnswerResultType();
                                 newArt.strAnswer = strAnswer;
-                                newArt.nAnswerMask = correctValue;
+                                newArt.nAnswerMask = answerValue;
                                 newArt.nAnswerCount = 1;
                                 newArt.stuList.Add(nStudentID);
 
@@ -2602,10 +2602,10 @@ namespace LanvaTo.Classes
                         }
                     }
 
-                    double fMedian = 0;
+                    double fMean = 0;
 
                     double fD = 0;
-                    double result = nItemCount;
+                    double fItemCount = nItemCount;
                     int nAnswerCount = artlist.Count;
 
                     // The N/A bucket counts as one more answer kind only when someone left the
@@ -2613,9 +2613,9 @@ namespace LanvaTo.Classes
                     if (art.nAnswerCount > 0)
                         nAnswerCount++;
 
-                    // fMedian is the mean count per answer kind. For example, 30 answers spread
+                    // fMean is the mean count per answer kind. For example, 30 answers spread
                     // over 3 kinds gives 10.
-                    fMedian = result / nAnswerCount;
+                    fMean = fItemCount / nAnswerCount;
 
 
                     string strResult1 = "";
@@ -2640,7 +2640,7 @@ namespace LanvaTo.Classes
 
                         // This adds the squared gap between each kind's count and the mean. With
                         // counts 20, 5 and 5 around a mean of 10, the sum is 100 + 25 + 25 = 150.
-                        fD += (fMedian - tmpart.nAnswerCount) * (fMedian - tmpart.nAnswerCount);
+                        fD += (fMean - tmpart.nAnswerCount) * (fMean - tmpart.nAnswerCount);
 
                         //sort by number
                         int nCount = ari.answerTypeList.Count;
@@ -2655,11 +2655,11 @@ namespace LanvaTo.Classes
 
                             for (int k = 0; k < nCount; k++)
                             {
-                                CAnswerResultType newArt = ari.answerTypeList.ElementAt(k);
+                                CAnswerResultType comArt = ari.answerTypeList.ElementAt(k);
                                 // This is an ascending insertion by count. An entry goes after any
                                 // entries with an equal count, so ties keep the order in which the
                                 // answers were first seen.
-                                if (tmpart.nAnswerCount < newArt.nAnswerCount)
+                                if (tmpart.nAnswerCount < comArt.nAnswerCount)
                                 {
                                     ari.answerTypeList.Insert(k, tmpart);
                                     bInsert = true;
@@ -2680,7 +2680,7 @@ namespace LanvaTo.Classes
 
                         art.strRatio = String.Format("{0:P}", f3);
 
-                        fD += (fMedian - art.nAnswerCount) * (fMedian - art.nAnswerCount);
+                        fD += (fMean - art.nAnswerCount) * (fMean - art.nAnswerCount);
 
                         // The N/A bucket is always appended last, after the sorted answers,
                         // whatever its count.
@@ -2703,7 +2703,7 @@ namespace LanvaTo.Classes
 
                         // Dispersion is the standard deviation divided by the mean. 7.07 / 10 is
                         // about 0.71. Higher values mean the answers cluster on fewer choices.
-                        ari.nDisperseRate = fD / fMedian;
+                        ari.nDisperseRate = fD / fMean;
                     }
 
                     ari.strResult = strResult1;
