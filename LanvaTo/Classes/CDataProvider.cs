@@ -1619,9 +1619,9 @@ namespace LanvaTo.Classes
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(strResult);
             XmlNodeList nodeList = doc.SelectNodes("GroupList/groups");
-            int num = nodeList.Count;
+            int nCount = nodeList.Count;
 
-            for (int j = 0; j < num; j++)
+            for (int j = 0; j < nCount; j++)
             {
                 XmlNode item = nodeList.Item(j);
 
@@ -1691,9 +1691,9 @@ namespace LanvaTo.Classes
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(strResult);
             XmlNodeList nodeList = doc.SelectNodes("GroupList/groups");
-            int num = nodeList.Count;
+            int nCount = nodeList.Count;
 
-            for (int j = 0; j < num; j++)
+            for (int j = 0; j < nCount; j++)
             {
                 XmlNode item = nodeList.Item(j);
 
@@ -1801,8 +1801,8 @@ namespace LanvaTo.Classes
             if (node.InnerText == "0")
             {
                 XmlNodeList nodeList = doc.SelectNodes("//SchoolList/School");
-                int num = nodeList.Count;
-                for (int i = 0; i < num; i++)
+                int nCount = nodeList.Count;
+                for (int i = 0; i < nCount; i++)
                 {
                     XmlNode item = nodeList.Item(i);
                     XmlElement xe = item as XmlElement;
@@ -1888,8 +1888,8 @@ namespace LanvaTo.Classes
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(strXML);
             XmlNodeList nodeList = doc.SelectNodes("//Grade");
-            int num = nodeList.Count;
-            for (int i = 0; i < num; i++)
+            int nCount = nodeList.Count;
+            for (int i = 0; i < nCount; i++)
             {
                 XmlNode item = nodeList.Item(i);
 
@@ -1919,8 +1919,8 @@ namespace LanvaTo.Classes
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(strXML);
             XmlNodeList nodeList = doc.SelectNodes("//Class");
-            int num = nodeList.Count;
-            for (int i = 0; i < num; i++)
+            int nCount = nodeList.Count;
+            for (int i = 0; i < nCount; i++)
             {
                 XmlNode item = nodeList.Item(i);
 
@@ -1958,8 +1958,8 @@ namespace LanvaTo.Classes
             if (node.InnerText == "0")
             {
                 XmlNodeList nodeList = doc.SelectNodes("//TeacherList/Teacher");
-                int num = nodeList.Count;
-                for (int i = 0; i < num; i++)
+                int nCount = nodeList.Count;
+                for (int i = 0; i < nCount; i++)
                 {
                     XmlNode item = nodeList.Item(i);
                     XmlElement xe = item as XmlElement;
@@ -1991,8 +1991,8 @@ namespace LanvaTo.Classes
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(strXML);
             XmlNodeList nodeList = doc.SelectNodes("//Subject");
-            int num = nodeList.Count;
-            for (int i = 0; i < num; i++)
+            int nCount = nodeList.Count;
+            for (int i = 0; i < nCount; i++)
             {
                 XmlNode item = nodeList.Item(i);
 
@@ -2061,8 +2061,8 @@ namespace LanvaTo.Classes
             if (node.InnerText == "0")
             {
                 XmlNodeList nodeList = doc.SelectNodes("//ScoreList/item");
-                int num = nodeList.Count;
-                for (int i = 0; i < num; i++)
+                int nCount = nodeList.Count;
+                for (int i = 0; i < nCount; i++)
                 {
                     XmlNode item = nodeList.Item(i);
                     CQuestionInfo qi = new CQuestionInfo();
@@ -2852,8 +2852,8 @@ namespace LanvaTo.Classes
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(stationInfo.strDeviceInfo);
                 XmlNodeList nodeList = doc.SelectNodes("DisplayList/Display");
-                int num = nodeList.Count;
-                for (int i = 0; i < num; i++)
+                int nCount = nodeList.Count;
+                for (int i = 0; i < nCount; i++)
                 {
                     XmlNode item = nodeList.Item(i);
                     CDisplayInfo di = new CDisplayInfo();
