@@ -2048,10 +2048,10 @@ namespace LanvaTo.Classes
             CQuestionCollection qList = new CQuestionCollection();
             // The "u" format gives a date, a space, then the time. The text before the space is
             // the date sent to the server.
-            string newDate = String.Format("{0:u}", dt);
-            int nIndex = newDate.IndexOf(" ");
-            string newDate2 = newDate.Substring(0, nIndex);
-            string strResult = uiRequest.GetStudentScoreDetail(si.studentID, newDate2);
+            string strDateTime = String.Format("{0:u}", dt);
+            int nIndex = strDateTime.IndexOf(" ");
+            string strDate = strDateTime.Substring(0, nIndex);
+            string strResult = uiRequest.GetStudentScoreDetail(si.studentID, strDate);
             if (string.IsNullOrEmpty(strResult))
                 return qList;
 
@@ -2192,8 +2192,8 @@ namespace LanvaTo.Classes
             bool bThisWeek = false;
             bool bBeforeThisWeek = false;
 
-            int tag = 0;
-            int transTag = 0;
+            int nRow = 0;
+            int nSectionTag = 0;
 
             for (int i = 0; i < nHomeworkNum; i++)
             {
@@ -2224,11 +2224,11 @@ namespace LanvaTo.Classes
                         header.bHeader = true;
                         header.nBGType = 0;
                         header.nTag = 0;
-                        transTag = 0;
+                        nSectionTag = 0;
                         homeworkCollection.Add(header);
                         // Row shading restarts at each new section, so the first row under a
                         // header is always type 1.
-                        tag = 0;
+                        nRow = 0;
                     }
                 }
                 else if (bYts)
@@ -2240,9 +2240,9 @@ namespace LanvaTo.Classes
                         header.bHeader = true;
                         header.nBGType = 0;
                         header.nTag = 1;
-                        transTag = 1;
+                        nSectionTag = 1;
                         homeworkCollection.Add(header);
-                        tag = 0;
+                        nRow = 0;
                     }
                 }
                 else if (bTw)
@@ -2254,9 +2254,9 @@ namespace LanvaTo.Classes
                         header.bHeader = true;
                         header.nBGType = 0;
                         header.nTag = 2;
-                        transTag = 2;
+                        nSectionTag = 2;
                         homeworkCollection.Add(header);
-                        tag = 0;
+                        nRow = 0;
                     }
                 }
                 else
@@ -2268,9 +2268,9 @@ namespace LanvaTo.Classes
                         header.bHeader = true;
                         header.nBGType = 0;
                         header.nTag = 3;
-                        transTag = 3;
+                        nSectionTag = 3;
                         homeworkCollection.Add(header);
-                        tag = 0;
+                        nRow = 0;
                     }
                 }
 
@@ -2279,11 +2279,11 @@ namespace LanvaTo.Classes
                 hi.homeworkName = xe.GetAttribute("Name");
                 hi.type = xe.GetAttribute("Type");
                 hi.homeworkURL = xe.GetAttribute("Source");
-                hi.nTag = transTag;
-                tag++;
+                hi.nTag = nSectionTag;
+                nRow++;
                 // Rows alternate between type 1 on odd positions and type 2 on even positions
                 // within a section.
-                if (tag % 2 == 0)
+                if (nRow % 2 == 0)
                     hi.nBGType = 2;
                 else
                     hi.nBGType = 1;
