@@ -1087,8 +1087,7 @@ namespace LanvaTo.Classes
                 string strId = contentNode.InnerText;
                 string strMember = "";
                 // Each member label is the group id followed by a space and a tab.
-                string strTmpMember = "{0} \t";
-                strMember = string.Format(strTmpMember, strId);
+                strMember = string.Format("{0} \t", strId);
 
 
                 CAnswerInfo result = null;
@@ -1636,9 +1635,8 @@ namespace LanvaTo.Classes
 
                 string strItem = contentNode.InnerText;
                 gi.GroupID = strItem;
-                string strTmp = "{0}";
 
-                gi.GroupName = string.Format(strTmp, strItem);
+                gi.GroupName = string.Format("{0}", strItem);
 
 
                 contentNode = item.SelectSingleNode("score");
@@ -1873,9 +1871,7 @@ namespace LanvaTo.Classes
             classItem.SetAttribute("id", strClassCode);
             groupList.AppendChild(classItem);
 
-            string szXml = doc.InnerXml;
-
-            uiRequest.AsyncUploadFile2Cloud(szXml, path, type, 2, false);
+            uiRequest.AsyncUploadFile2Cloud(doc.InnerXml, path, type, 2, false);
         }
 
         public static CSchoolCollection GetGradeList(string strXML)
@@ -2021,9 +2017,8 @@ namespace LanvaTo.Classes
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(strResult);
             XmlNode node = doc.SelectSingleNode("root/status");
-            string strResultStatus = node.InnerText;
 
-            return strResultStatus;
+            return node.InnerText;
         }
 
         public static void AddToSelectedStudentCollection(CStudentInfo si, Boolean bClear)
@@ -2912,11 +2907,9 @@ namespace LanvaTo.Classes
                     CLaunchInfo li = new CLaunchInfo();
 
                     string strName = xeTmp.GetAttribute("id");
-                    string nameTemp = "";
                     System.Resources.ResourceManager rm = new ResourceManager("LanvaTo.Properties.Resources", System.Reflection.Assembly.GetExecutingAssembly());
-                    nameTemp = rm.GetString(strName);
                     
-                    li.strName = nameTemp;
+                    li.strName = rm.GetString(strName);
 
                     if (xeTmp.GetAttribute("bParam") == "0")
                     {
