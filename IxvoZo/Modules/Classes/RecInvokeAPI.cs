@@ -30,10 +30,10 @@ namespace IxvoZo.Modules.Classes
                 try
                 {
                     //录屏尚未初始化
-                    int loginResult = CDllInvokeAPI.InitScreenRec();
+                    int initResult = CDllInvokeAPI.InitScreenRec();
                     // The int result and the uint constants are compared as long values, so a
                     // negative return code is caught by the < 0 test.
-                    if (loginResult == E_NO_INIT || loginResult == E_RECOBJ_INIT || loginResult < 0)
+                    if (initResult == E_NO_INIT || initResult == E_RECOBJ_INIT || initResult < 0)
                     {
                         return false;
                     }
@@ -73,10 +73,10 @@ namespace IxvoZo.Modules.Classes
                 {
                     // If shutdown fails, RecHasInit stays true, so later calls still reach the
                     // native recorder and shutdown can be retried.
-                    int logoutResult = CDllInvokeAPI.UnInitScreenRec();
+                    int uninitResult = CDllInvokeAPI.UnInitScreenRec();
 
                     //录制尚未初始化
-                    if (logoutResult == E_NO_INIT || logoutResult == E_RECOBJ_INIT || logoutResult < 0)
+                    if (uninitResult == E_NO_INIT || uninitResult == E_RECOBJ_INIT || uninitResult < 0)
                     {
                         return false;
                     }
@@ -110,9 +110,9 @@ namespace IxvoZo.Modules.Classes
             {
                 try
                 {
-                    int trackReportResult = CDllInvokeAPI.StartScreenRecording(filePath);
+                    int recResult = CDllInvokeAPI.StartScreenRecording(filePath);
 
-                    if (trackReportResult == E_NO_INIT || trackReportResult == E_RECOBJ_INIT || trackReportResult < 0)
+                    if (recResult == E_NO_INIT || recResult == E_RECOBJ_INIT || recResult < 0)
                     {
                         return false;
                     }
@@ -145,9 +145,9 @@ namespace IxvoZo.Modules.Classes
             {
                 try
                 {
-                    int trackReportResult = CDllInvokeAPI.StopScreenRecording();
+                    int recResult = CDllInvokeAPI.StopScreenRecording();
 
-                    if (trackReportResult == E_NO_INIT || trackReportResult == E_RECOBJ_INIT || trackReportResult < 0)
+                    if (recResult == E_NO_INIT || recResult == E_RECOBJ_INIT || recResult < 0)
                     {
                         return false;
                     }
@@ -180,9 +180,9 @@ namespace IxvoZo.Modules.Classes
             {
                 try
                 {
-                    int trackReportResult = CDllInvokeAPI.Pause();
+                    int recResult = CDllInvokeAPI.Pause();
 
-                    if (trackReportResult == E_NO_INIT || trackReportResult == E_RECOBJ_INIT || trackReportResult < 0)
+                    if (recResult == E_NO_INIT || recResult == E_RECOBJ_INIT || recResult < 0)
                     {
                         return false;
                     }
@@ -214,9 +214,9 @@ namespace IxvoZo.Modules.Classes
             {
                 try
                 {
-                    int trackReportResult = CDllInvokeAPI.ResumeRec();
+                    int recResult = CDllInvokeAPI.ResumeRec();
 
-                    if (trackReportResult == E_NO_INIT || trackReportResult == E_RECOBJ_INIT || trackReportResult < 0)
+                    if (recResult == E_NO_INIT || recResult == E_RECOBJ_INIT || recResult < 0)
                     {
                         return false;
                     }
@@ -238,7 +238,7 @@ namespace IxvoZo.Modules.Classes
         }
 
         //获取录屏状态码
-        public static bool GetScreenRecStatus(int statusCode)
+        public static bool GetScreenRecStatus(int flags)
         {
             if (!RecHasInit)
             {
@@ -251,9 +251,9 @@ namespace IxvoZo.Modules.Classes
                 {
                     // The native result is used only to judge success; the queried value itself is
                     // discarded.
-                    int trackReportResult = CDllInvokeAPI.GetScreenRecStatus(statusCode);
+                    int recResult = CDllInvokeAPI.GetScreenRecStatus(flags);
 
-                    if (trackReportResult == E_NO_INIT || trackReportResult == E_RECOBJ_INIT || trackReportResult < 0)
+                    if (recResult == E_NO_INIT || recResult == E_RECOBJ_INIT || recResult < 0)
                     {
                         return false;
                     }
