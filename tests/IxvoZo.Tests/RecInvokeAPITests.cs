@@ -26,7 +26,7 @@ namespace IxvoZo.Tests
             Assert.Equal(RecStatus.Rec_Doing, RecInvokeAPI.GetRecStatus());
             Assert.True(RecInvokeAPI.StopScreenRec());
 
-            // Idle reads as 0 for 001 and as "nothing to stop" for EMarkerControl.StopScreenRec.
+            // Idle reads as 0 for LanvaTo's MainWindow and as "nothing to stop" for EMarkerControl.StopScreenRec.
             Assert.Equal(RecStatus.Rec_NoRecord, RecInvokeAPI.GetRecStatus());
             Assert.Equal(0, (int)RecInvokeAPI.GetRecStatus());
             Assert.True(new FileInfo(path).Length > 0);
