@@ -26,9 +26,9 @@ namespace IxvoZo
             add { AddHandler(IsReadyEvent, value); }
             remove { RemoveHandler(IsReadyEvent, value); }
         }
-        protected virtual void OnIsReady(bool parma)
+        protected virtual void OnIsReady(bool param)
         {
-            CustomRoutedEventArgs<bool> newEventArgs = new CustomRoutedEventArgs<bool>(IsReadyEvent, parma);
+            CustomRoutedEventArgs<bool> newEventArgs = new CustomRoutedEventArgs<bool>(IsReadyEvent, param);
             RaiseEvent(newEventArgs);
         }
 

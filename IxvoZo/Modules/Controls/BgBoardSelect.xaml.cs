@@ -36,9 +36,9 @@ namespace IxvoZo.Modules.Controls
         /// <summary>
         ///  바탕판 변경 이벤트 핸들러
         /// </summary>
-        protected virtual void OnSelectCompleted(int parma)
+        protected virtual void OnSelectCompleted(int param)
         {
-            var routedEventArgs = new CustomRoutedEventArgs<int>(SelectCompletedEvent, parma);
+            var routedEventArgs = new CustomRoutedEventArgs<int>(SelectCompletedEvent, param);
             this.RaiseEvent(routedEventArgs);
         }
 

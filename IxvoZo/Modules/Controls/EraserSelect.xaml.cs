@@ -72,9 +72,9 @@ namespace IxvoZo.Modules.Controls {
             remove { RemoveHandler(SelectCompletedEvent, value); }
         }
         // This method raises the SelectCompleted event
-        protected virtual void OnSelectCompleted(ToolPenInfo parma)
+        protected virtual void OnSelectCompleted(ToolPenInfo param)
         {
-            CustomRoutedEventArgs<ToolPenInfo> args = new CustomRoutedEventArgs<ToolPenInfo>(SelectCompletedEvent, parma);
+            CustomRoutedEventArgs<ToolPenInfo> args = new CustomRoutedEventArgs<ToolPenInfo>(SelectCompletedEvent, param);
             // Bubbles, so any ancestor can handle SelectCompleted.
             RaiseEvent(args);
         }

@@ -30,8 +30,8 @@ namespace IxvoZo.Modules.Controls {
         /// <summary>
         /// The args carry the same penInfo instance the constructor received.
         /// </summary>
-        protected virtual void OnSelectCompleted(ToolPenInfo parma) {
-            CustomRoutedEventArgs<ToolPenInfo> args = new CustomRoutedEventArgs<ToolPenInfo>(SelectCompletedEvent, parma);
+        protected virtual void OnSelectCompleted(ToolPenInfo param) {
+            CustomRoutedEventArgs<ToolPenInfo> args = new CustomRoutedEventArgs<ToolPenInfo>(SelectCompletedEvent, param);
             RaiseEvent(args);
         }
 
