@@ -31,7 +31,6 @@ namespace IxvoZo.Modules.Controls {
 
         private void idSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            Slider obj = (Slider)sender;
             double dVal = e.NewValue;
             // The constructor's Value assignment arrives before the pop-up is loaded and is
             // skipped here; every move by the user is taken.
@@ -53,10 +52,10 @@ namespace IxvoZo.Modules.Controls {
 
         private void idMask_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            UIElement obj = sender as UIElement;
+            UIElement element = sender as UIElement;
             // The transparent backdrop takes clicks on its empty area. Closing reports the current
             // penInfo.
-            if (obj is Grid)
+            if (element is Grid)
             {
                 OnSelectCompleted(penInfo);
             }

@@ -83,7 +83,6 @@ namespace IxvoZo.Modules.Controls {
         }
 
         private void idSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e) {
-            Slider slider = (Slider)sender;
             double value = e.NewValue;
             // The constructor's assignment to idSlider.Value fires this handler before the pop-up
             // is loaded, so that first change is ignored; every move by the user is taken.
