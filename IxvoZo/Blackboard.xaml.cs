@@ -334,11 +334,10 @@ namespace IxvoZo
             jpgEncoder.Frames.Add(BitmapFrame.Create(source));
 
             //保存  
-            string path = fileName;
             
             // FileMode.Create overwrites an existing file. A bare file name is resolved against
             // the current directory.
-            using (System.IO.FileStream fs = new System.IO.FileStream(path, System.IO.FileMode.Create))
+            using (System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.Create))
             {
                 jpgEncoder.Save(fs);
             }
@@ -705,14 +704,10 @@ namespace IxvoZo
         private void setImagMask(double left, double top, double width, double height, bool isrect)
         {
             GeometryDrawing geomtryDrawing = null;
-            var tmpLeft = left;
-            var tmpTop = top;
-            var tmpWidth = width;
-            var tmpHeigth = height;
             if (isrect)
             {
-                var start = new Point(tmpLeft, tmpTop);
-                var end = new Point(tmpLeft + tmpWidth, tmpTop + tmpHeigth);
+                var start = new Point(left, top);
+                var end = new Point(left + width, top + height);
                 var rg = new RectangleGeometry(new Rect(start, end));
                 // Opacity masks use only alpha. The black shape is fully opaque, and everything
                 // outside the drawing is transparent, so only the selected area of the snapshot
@@ -721,8 +716,8 @@ namespace IxvoZo
             }
             else
             {
-                var center = new Point(tmpLeft + tmpWidth / 2, tmpTop + tmpHeigth / 2);
-                var eg = new EllipseGeometry(center, tmpWidth / 2, tmpHeigth / 2);
+                var center = new Point(left + width / 2, top + height / 2);
+                var eg = new EllipseGeometry(center, width / 2, height / 2);
                 geomtryDrawing = new GeometryDrawing(Brushes.Black, null, eg);
             }
             var drawingBrush = new DrawingBrush()
