@@ -70,7 +70,7 @@ namespace IxvoZo
         private bool isCaptureH = true;
         Image img;  
         private bool isMouseDown = false;
-        private int isSpotLight = 0;
+        private int overlayTool = 0;
         private bool isRect = false;
         ImageSource snapshotSource;
         private double zoom = 1D;
@@ -207,9 +207,9 @@ namespace IxvoZo
             // Every tool change first tears down the mask layer and the snapshot image, so
             // AddCanvasLayer always starts with no canvas.
             RemoveAllObject();
-            // isSpotLight is 0 for no overlay, 1 for spotlight and 2 for cover. Only the two
+            // overlayTool is 0 for no overlay, 1 for spotlight and 2 for cover. Only the two
             // overlay tools set it again below.
-            isSpotLight = 0;
+            overlayTool = 0;
             switch (toolParam.selectTool)
             {
                 case ToolBarState.UNDO:
@@ -233,7 +233,7 @@ namespace IxvoZo
                     snapshotSource = null;
                     break;
                 case ToolBarState.SPOTLIGHT:
-                    isSpotLight = 1;
+                    overlayTool = 1;
                     idToolsBar.removePopWin();
                     // Undo, redo and clear-all are disabled while an overlay is active. Their last
                     // states stay in isUndo and isRedo for ResetUnRedoStatus(true).
@@ -243,7 +243,7 @@ namespace IxvoZo
 
                     break;
                 case ToolBarState.COVERBOARD:
-                    isSpotLight = 2;
+                    overlayTool = 2;
                     idToolsBar.removePopWin();
                     ResetUnRedoStatus(false);
                     snapshotSource = null;
@@ -516,7 +516,7 @@ namespace IxvoZo
             _selectPath = null;
             // The track circle and the dashed path are removed before the final shape is placed.
             idMaskCanvas.Children.Clear();
-            switch (isSpotLight)
+            switch (overlayTool)
             {
                 case 1://add screen shot
                     AddScreenSnapshot(idMaskCanvas);
@@ -867,16 +867,16 @@ namespace IxvoZo
                     TranslateTransform.YProperty
             };
 
-            DoubleAnimation myTransEntering = new DoubleAnimation();
-            myTransEntering.From = 0;
-            myTransEntering.To = 0 - SystemParameters.PrimaryScreenHeight;
-            myTransEntering.Duration = new Duration(TimeSpan.FromSeconds(0.2));
-            Storyboard.SetTarget(myTransEntering, this);
-            Storyboard.SetTargetProperty(myTransEntering, new PropertyPath("(0).(1)", propertyChainMoveY));
+            DoubleAnimation myTransLeaving = new DoubleAnimation();
+            myTransLeaving.From = 0;
+            myTransLeaving.To = 0 - SystemParameters.PrimaryScreenHeight;
+            myTransLeaving.Duration = new Duration(TimeSpan.FromSeconds(0.2));
+            Storyboard.SetTarget(myTransLeaving, this);
+            Storyboard.SetTargetProperty(myTransLeaving, new PropertyPath("(0).(1)", propertyChainMoveY));
 
             // Add animation to the storyboard  
             myStoryboard.Completed += new EventHandler(CloseStoryboard_Completed);
-            myStoryboard.Children.Add(myTransEntering);
+            myStoryboard.Children.Add(myTransLeaving);
 
 
             myStoryboard.Begin(this);
@@ -927,8 +927,8 @@ namespace IxvoZo
             }
             else
             {
-                var eclip = objectHandler.Content as Ellipse;
-                eclip.Fill = brush;
+                var ellipse = objectHandler.Content as Ellipse;
+                ellipse.Fill = brush;
             }
         }
         #region event handler
