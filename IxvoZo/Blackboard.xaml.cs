@@ -87,7 +87,7 @@ namespace IxvoZo
         {
             InitializeComponent();
             CheckScreenOrientation();
-            if(nType == 0)
+            if(nType == EMarkerControl.Type_BlackBoard)
             {
                 idToolsBar.SetPenDefaultColor(1);
             }
@@ -121,28 +121,28 @@ namespace IxvoZo
             // above.
             Color colorbg = Color.FromArgb(255, 0, 73, 0);
             ImageBrush ibrush = new ImageBrush();
-            if (nType == 0)
+            if (nType == EMarkerControl.Type_BlackBoard)
             {
                 colorbg = Color.FromArgb(255, 0, 73, 0);
             }
-            else if (nType == 1)
+            else if (nType == EMarkerControl.Type_GlassBoard)
             {
                 colorbg = Color.FromArgb(20, 175, 213, 188);
             }
-            else if (nType == 2)
+            else if (nType == EMarkerControl.Type_WhiteBoard)
             {
                 colorbg = Colors.White;
             }
-            else if (nType == 3)
+            else if (nType == EMarkerControl.Type_Matts)
             {
                 ibrush.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/IxvoZo;component/Assets/emarker_bg_tianzige.png"));
 
             }
-            else if (nType == 4)
+            else if (nType == EMarkerControl.Type_Abc)
             {
                 ibrush.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/IxvoZo;component/Assets/emarker_bg_english.png"));
             }
-            else if (nType == 5)
+            else if (nType == EMarkerControl.Type_123)
             {
                 ibrush.ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/IxvoZo;component/Assets/emarker_bg_math.png"));
             }
@@ -354,7 +354,7 @@ namespace IxvoZo
                 // Only style 1 has a nearly see-through background (alpha 20 of 255, about 8%
                 // opaque), so only there is the real screen captured under the board. Every other
                 // style renders the board content alone.
-                if(bgType == 1)
+                if(bgType == EMarkerControl.Type_GlassBoard)
                 {
                     isCaptureH = isScreenH;
                     // Every window of the application, and the toolbar with its close button, is
@@ -424,7 +424,7 @@ namespace IxvoZo
         {
             // A screen capture taken in the other orientation has the wrong shape, so the cached
             // image and snapshot are dropped and captured again.
-            if(bgType == 1 && isScreenH != isCaptureH)
+            if(bgType == EMarkerControl.Type_GlassBoard && isScreenH != isCaptureH)
             {
                 img = null;
                 snapshotSource = null;

@@ -127,16 +127,16 @@ namespace IxvoZo.Modules.Controls
             // handler can be attached yet.
             switch (bgType)
             {
-                case 3:
+                case EMarkerControl.Type_Matts:
                     idBtnMatts.IsChecked = true;
                     break;
-                case 4:
+                case EMarkerControl.Type_Abc:
                     idBtnAbc.IsChecked = true;
                     break;
-                case 5:
+                case EMarkerControl.Type_123:
                     idBtn123.IsChecked = true;
                     break;
-                case 6:
+                case EMarkerControl.Type_Stave:
                     idBtnStave.IsChecked = true;
                     break;
                 default:
@@ -166,7 +166,7 @@ namespace IxvoZo.Modules.Controls
 
         private void idBtnMatts_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            OnSelectCompleted(3);
+            OnSelectCompleted(EMarkerControl.Type_Matts);
         }
 
         /// <summary>
@@ -180,7 +180,7 @@ namespace IxvoZo.Modules.Controls
 
         private void idBtnAbc_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            OnSelectCompleted(4);
+            OnSelectCompleted(EMarkerControl.Type_Abc);
         }
 
         private void idBtnAbc_Unchecked(object sender, System.Windows.RoutedEventArgs e)
@@ -190,7 +190,7 @@ namespace IxvoZo.Modules.Controls
 
         private void idBtn123_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            OnSelectCompleted(5);
+            OnSelectCompleted(EMarkerControl.Type_123);
         }
 
         private void idBtn123_Unchecked(object sender, System.Windows.RoutedEventArgs e)
@@ -200,7 +200,7 @@ namespace IxvoZo.Modules.Controls
 
         private void idBtnStave_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            OnSelectCompleted(6);
+            OnSelectCompleted(EMarkerControl.Type_Stave);
         }
 
         private void idBtnStave_Unchecked(object sender, System.Windows.RoutedEventArgs e)
