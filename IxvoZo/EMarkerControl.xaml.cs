@@ -45,7 +45,7 @@ namespace IxvoZo
         /// </summary>
         private int nCurBoardType = -1;
 
-        private bool EanbleToolSBtn = true;
+        private bool EnableToolsBtn = true;
         private string tempFilePath = "";
 
         /// <summary>
@@ -92,8 +92,8 @@ namespace IxvoZo
         public void SetEmarkerToolBar(bool value)
         {
             // The flag is stored so that boards shown later get the same enable state.
-            EanbleToolSBtn = value;
-            SetToolBarBtnEnable(EanbleToolSBtn);
+            EnableToolsBtn = value;
+            SetToolBarBtnEnable(EnableToolsBtn);
             SetToolsGridVisible(value);
             SetBlackboardToolVisible(value);
         }
@@ -215,7 +215,7 @@ namespace IxvoZo
         {
             // Screen coordinates come back in device pixels, so dividing by M11 converts them to
             // layout units. At 150% scaling M11 is 1.5, and a button at device X 300 gives 200.
-            System.Windows.Point p1 = ((System.Windows.Controls.Primitives.ToggleButton)obj).PointToScreen(new System.Windows.Point(0, 0));               //当前背景按钮的位置(相对于屏幕)
+            System.Windows.Point btnPos = ((System.Windows.Controls.Primitives.ToggleButton)obj).PointToScreen(new System.Windows.Point(0, 0));               //当前背景按钮的位置(相对于屏幕)
             double screenwidth = System.Windows.SystemParameters.PrimaryScreenWidth;                        //横竖屏切换时的屏幕比较
             double screenheight = System.Windows.SystemParameters.PrimaryScreenHeight;
             // This needs the control to be attached to a presentation source, so it is only valid
@@ -225,13 +225,13 @@ namespace IxvoZo
             // and height.
             if (screenwidth > screenheight)         //屏幕为横屏的情况
             {
-                return p1.X / matrix.M11;
+                return btnPos.X / matrix.M11;
             }
             else
             {
                 // In portrait the toolbar runs along the screen's Y axis, so the offset is taken
                 // from Y and mirrored against the width. Width 1080 with Y/M11 = 280 gives 800.
-                return screenwidth - p1.Y / matrix.M11;
+                return screenwidth - btnPos.Y / matrix.M11;
             }
         }
         #region 背景板
@@ -626,7 +626,7 @@ namespace IxvoZo
                     break;
             }
             // Each newly shown board gets the enable flag last set through SetEmarkerToolBar.
-            SetToolBarBtnEnable(EanbleToolSBtn);
+            SetToolBarBtnEnable(EnableToolsBtn);
         }
 
         /// <summary>
@@ -963,11 +963,9 @@ namespace IxvoZo
             dlg.FileName = GetDateString();     // 默认文件名 
             dlg.Filter = "mp4 files(*.mp4)|*.mp4";
             dlg.RestoreDirectory = true;
-            string filename = "";
             if (dlg.ShowDialog() == true)
             {
-                filename = dlg.FileName;
-                if (!CopyTemp2FilePath(filename))
+                if (!CopyTemp2FilePath(dlg.FileName))
                 {
                     MessageBox.Show(IxvoZo.Properties.Resources.strRecSaveFailed);
                 }
