@@ -251,10 +251,10 @@ namespace WiDataCache
                 return;
             XElement resultXml =
                 new XElement("root",
-                             from rr in LocalFileList
+                             from fileMap in LocalFileList
                              select
                                  new XElement("File",
-                                              new XAttribute("filepath", rr.FilePath ?? ""), new XAttribute("fileurl", rr.FileUrl ?? "")));
+                                              new XAttribute("filepath", fileMap.FilePath ?? ""), new XAttribute("fileurl", fileMap.FileUrl ?? "")));
 
             XDocument doc = new XDocument(new XDeclaration("1.0", "utf-8", "yes"), resultXml);
             doc.Save(GetFileMapPath());
@@ -306,16 +306,16 @@ namespace WiDataCache
         /// <summary>
         /// Only successful progress callbacks are forwarded; any other code raises no event.
         /// </summary>
-        private static void CLoadingQueue_OnComplete(object obj, long bytes, long totalBtyes, string code)
+        private static void CLoadingQueue_OnComplete(object obj, long bytes, long totalBytes, string code)
         {
             if (code == CErrorCode.NO_ERROR)
             {
                 if (obj != null)
                 {
                     (obj as DCFileBase).NowBytes = bytes;
-                    (obj as DCFileBase).TotalBytes = totalBtyes;
+                    (obj as DCFileBase).TotalBytes = totalBytes;
                 }
-                RaiseDoingEvent((obj as DCFileBase).FilePath, bytes, totalBtyes);
+                RaiseDoingEvent((obj as DCFileBase).FilePath, bytes, totalBytes);
             }
         }
         /// <summary>
@@ -328,35 +328,35 @@ namespace WiDataCache
             while (true)
             {
                 DCFileBase item = null;
-                bool tempLock = false;
+                bool urgentListLocked = false;
                 try
                 {
                     //lock queue
-                    Monitor.Enter(UrgentFileList = UrgentFileList, ref tempLock);
+                    Monitor.Enter(UrgentFileList, ref urgentListLocked);
                     //get item from queue
                     if (UrgentFileList.Count > 0)
                         item = UrgentFileList.Dequeue();
                 }
                 finally
                 {
-                    if (tempLock == true)
+                    if (urgentListLocked == true)
                         Monitor.Exit(UrgentFileList);
                 }
 
                 if (item == null)
                 {
-                    bool tempLock1 = false;
+                    bool fileListLocked = false;
                     try
                     {
                         //lock queue
-                        Monitor.Enter(FileList = FileList, ref tempLock1);
+                        Monitor.Enter(FileList, ref fileListLocked);
                         //get item from queue
                         if (FileList.Count > 0)
                             item = FileList.Dequeue();
                     }
                     finally
                     {
-                        if (tempLock1 == true)
+                        if (fileListLocked == true)
                             Monitor.Exit(FileList);
                     }
                 }
@@ -376,19 +376,18 @@ namespace WiDataCache
 
                 try
                 {
-                    Uri uri1 = new Uri(item.FileUrl);
+                    Uri fileUri = new Uri(item.FileUrl);
 
                     // Only http URLs are fetched. An item with any other scheme, https included,
                     // is dequeued and dropped with its status unchanged.
-                    if ("http".Equals(uri1.Scheme, StringComparison.CurrentCultureIgnoreCase))
+                    if ("http".Equals(fileUri.Scheme, StringComparison.CurrentCultureIgnoreCase))
                     {
                         item.FileStatus = (int)FileStatusEnum.Downloading;
 
-                        string ret = WiLearingApi.DownLoadFile(item.FileUrl, item.FilePath, item, OnComplete);
+                        string downloadResult = WiLearingApi.DownLoadFile(item.FileUrl, item.FilePath, item, OnComplete);
 
-                        // "0" is CErrorCode.NO_ERROR, and only then is the file entered into the
-                        // URL map.
-                        if (ret == "0")
+                        // Only on success is the file entered into the URL map.
+                        if (downloadResult == CErrorCode.NO_ERROR)
                         {
                             item.FileStatus = (int)FileStatusEnum.Initialized;
                             AddLocalFileMap(item.FilePath, item.FileUrl);
@@ -432,16 +431,16 @@ namespace WiDataCache
             if (string.IsNullOrEmpty(file.FileUrl))
                 return;
 
-            bool tempLock = false;
+            bool fileListLocked = false;
             try
             {
-                Monitor.Enter(FileList = FileList, ref tempLock);
+                Monitor.Enter(FileList, ref fileListLocked);
                 FileList.Enqueue(file);
                 autoEvent.Set();
             }
             finally
             {
-                if (tempLock == true)
+                if (fileListLocked == true)
                     Monitor.Exit(FileList);
             }
         }
@@ -450,16 +449,16 @@ namespace WiDataCache
         {
             if (string.IsNullOrEmpty(file.FileUrl))
                 return;
-            bool tempLock = false;
+            bool urgentListLocked = false;
             try
             {
-                Monitor.Enter(UrgentFileList = UrgentFileList, ref tempLock);
+                Monitor.Enter(UrgentFileList, ref urgentListLocked);
                 UrgentFileList.Enqueue(file);
                 autoEvent.Set();
             }
             finally
             {
-                if (tempLock == true)
+                if (urgentListLocked == true)
                     Monitor.Exit(UrgentFileList);
             }
         }
@@ -483,29 +482,29 @@ namespace WiDataCache
         /// </summary>
         public static void ClearDownloadList()
         {
-            bool tempLock = false;
+            bool fileListLocked = false;
 
             try
             {
-                Monitor.Enter(FileList = FileList, ref tempLock);
+                Monitor.Enter(FileList, ref fileListLocked);
                 FileList.Clear();
             }
             finally
             {
-                if (tempLock == true)
+                if (fileListLocked == true)
                     Monitor.Exit(FileList);
             }
 
-            bool tempLock1 = false;
+            bool urgentListLocked = false;
 
             try
             {
-                Monitor.Enter(UrgentFileList = UrgentFileList, ref tempLock1);
+                Monitor.Enter(UrgentFileList, ref urgentListLocked);
                 UrgentFileList.Clear();
             }
             finally
             {
-                if (tempLock1 == true)
+                if (urgentListLocked == true)
                     Monitor.Exit(UrgentFileList);
             }
         }

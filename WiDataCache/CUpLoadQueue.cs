@@ -112,11 +112,11 @@ namespace WiDataCache
             });
         }
 
-        private static void CUpLoadQueue_OnComplete(object obj, long bytes, long totalBtyes, string code)
+        private static void CUpLoadQueue_OnComplete(object obj, long bytes, long totalBytes, string code)
         {
             if (code == CErrorCode.NO_ERROR)
             {
-                RaiseDoingEvent(bytes, totalBtyes);
+                RaiseDoingEvent(bytes, totalBytes);
             }
         }
 
@@ -142,22 +142,22 @@ namespace WiDataCache
         {
             if (fileInfo == null)
                 return;
-            string ret = "";
+            string strResult = "";
             // This is the second pass. The activity id from the first reply is added to the
             // follow-up's keyCollection, which must not be null.
             if (fileInfo.nextParam != null && fileInfo.activityID != null && fileInfo.activityID != "")
             {
                 UploadParam resend = fileInfo.nextParam;
                 resend.keyCollection["activityId"] = fileInfo.activityID;
-                ret = WiLearingApi.UpLoadFile(resend.url, resend.fileKey, resend.filePath, resend.keyCollection, OnComplete);
+                strResult = WiLearingApi.UpLoadFile(resend.url, resend.fileKey, resend.filePath, resend.keyCollection, OnComplete);
             }
             else
             {
-                ret = WiLearingApi.UpLoadFile(fileInfo.url, fileInfo.fileKey, fileInfo.filePath, fileInfo.keyCollection, OnComplete);
+                strResult = WiLearingApi.UpLoadFile(fileInfo.url, fileInfo.fileKey, fileInfo.filePath, fileInfo.keyCollection, OnComplete);
             }
             // The reply must be XML with a root element. A parse failure throws to the worker
             // loop, which logs it and drops the item.
-            XDocument doc = XDocument.Parse(ret);
+            XDocument doc = XDocument.Parse(strResult);
             XElement resultStatus = doc.Element("root").Element("status");
             if (resultStatus != null && resultStatus.Value == CErrorCode.NO_ERROR)
             {
@@ -202,35 +202,35 @@ namespace WiDataCache
             while (true)
             {
                 UploadParam item = null;
-                bool tempLock = false;
+                bool urgentListLocked = false;
                 try
                 {
                     //lock queue
-                    Monitor.Enter(UrgentFileList = UrgentFileList, ref tempLock);
+                    Monitor.Enter(UrgentFileList, ref urgentListLocked);
                     //get item from queue
                     if (UrgentFileList.Count > 0)
                         item = UrgentFileList.Dequeue();
                 }
                 finally
                 {
-                    if (tempLock == true)
+                    if (urgentListLocked == true)
                         Monitor.Exit(UrgentFileList);
                 }
 
                 if (item == null)
                 {
-                    bool tempLock1 = false;
+                    bool fileListLocked = false;
                     try
                     {
                         //lock queue
-                        Monitor.Enter(FileList = FileList, ref tempLock1);
+                        Monitor.Enter(FileList, ref fileListLocked);
                         //get item from queue
                         if (FileList.Count > 0)
                             item = FileList.Dequeue();
                     }
                     finally
                     {
-                        if (tempLock1 == true)
+                        if (fileListLocked == true)
                             Monitor.Exit(FileList);
                     }
                 }
@@ -244,8 +244,8 @@ namespace WiDataCache
 
                 try
                 {
-                    Uri uri1 = new Uri(item.url);
-                    if ("http".Equals(uri1.Scheme, StringComparison.CurrentCultureIgnoreCase))
+                    Uri uploadUri = new Uri(item.url);
+                    if ("http".Equals(uploadUri.Scheme, StringComparison.CurrentCultureIgnoreCase))
                     {
                         DoUploadAction(item);
                     }
@@ -280,16 +280,16 @@ namespace WiDataCache
             if (string.IsNullOrEmpty(file.url))
                 return;
 
-            bool tempLock = false;
+            bool fileListLocked = false;
             try
             {
-                Monitor.Enter(FileList = FileList, ref tempLock);
+                Monitor.Enter(FileList, ref fileListLocked);
                 FileList.Enqueue(file);
                 autoEvent.Set();
             }
             finally
             {
-                if (tempLock == true)
+                if (fileListLocked == true)
                     Monitor.Exit(FileList);
             }
         }
@@ -302,16 +302,16 @@ namespace WiDataCache
         {
             if (string.IsNullOrEmpty(file.url))
                 return;
-            bool tempLock = false;
+            bool urgentListLocked = false;
             try
             {
-                Monitor.Enter(UrgentFileList = UrgentFileList, ref tempLock);
+                Monitor.Enter(UrgentFileList, ref urgentListLocked);
                 UrgentFileList.Enqueue(file);
                 autoEvent.Set();
             }
             finally
             {
-                if (tempLock == true)
+                if (urgentListLocked == true)
                     Monitor.Exit(UrgentFileList);
             }
         }
@@ -324,29 +324,29 @@ namespace WiDataCache
         {
             // Only waiting items are cleared. The thread keeps running, and an upload already in
             // progress completes.
-            bool tempLock = false;
+            bool fileListLocked = false;
 
             try
             {
-                Monitor.Enter(FileList = FileList, ref tempLock);
+                Monitor.Enter(FileList, ref fileListLocked);
                 FileList.Clear();
             }
             finally
             {
-                if (tempLock == true)
+                if (fileListLocked == true)
                     Monitor.Exit(FileList);
             }
 
-            bool tempLock1 = false;
+            bool urgentListLocked = false;
 
             try
             {
-                Monitor.Enter(UrgentFileList = UrgentFileList, ref tempLock1);
+                Monitor.Enter(UrgentFileList, ref urgentListLocked);
                 UrgentFileList.Clear();
             }
             finally
             {
-                if (tempLock1 == true)
+                if (urgentListLocked == true)
                     Monitor.Exit(UrgentFileList);
             }
             if (OnComplete != null)
