@@ -22,8 +22,7 @@ namespace WiDataCache
         /// <returns></returns>
         private static string CreatErrorDesc(string errorCode, string content = "")
         {
-            string strErrorDesc = string.Format("<root><status>{0}</status><content>{1}</content></root>", errorCode,content);
-            return strErrorDesc;
+            return string.Format("<root><status>{0}</status><content>{1}</content></root>", errorCode,content);
         }
         /// <summary>
         /// 验证 URL
@@ -35,8 +34,7 @@ namespace WiDataCache
             // The pattern is not anchored, so any string that merely contains an http(s) URL
             // passes.
             Regex r = new Regex(@"(?<url>http(s)?://([\w-]+\.)+[\w-]+(/[\w- ./?%&=]*)?)");
-            bool isValid = r.IsMatch(@url);
-            return isValid;
+            return r.IsMatch(url);
         }
 
         private static bool CheckUrlValid(string httpurl)
@@ -66,9 +64,7 @@ namespace WiDataCache
             htmlDoc.XmlResolver = null;
 
             Uri objUrl = new Uri(strHttpUrl);
-            System.Net.WebRequest webRequest = System.Net.WebRequest.Create(objUrl);
-
-            System.Net.HttpWebRequest httpRequest = (System.Net.HttpWebRequest)webRequest;
+            System.Net.HttpWebRequest httpRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(objUrl);
             httpRequest.Accept = @"text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
             httpRequest.UserAgent = @"Mozilla/5.0 (Windows NT 5.2; rv:6.0.2) Gecko/20100101 Firefox/6.0.2";
             httpRequest.Headers.Add("Accept-Language", "zh-cn,zh;q=0.5");
@@ -182,10 +178,10 @@ namespace WiDataCache
             //写入请求数据  
             Stream requeststream = webrequest.GetRequestStream();
             stream.Position = 0;
-            byte[] s = new byte[stream.Length];
-            stream.Read(s, 0, s.Length);
+            byte[] bodyBytes = new byte[stream.Length];
+            stream.Read(bodyBytes, 0, bodyBytes.Length);
             stream.Close();
-            requeststream.Write(s, 0, s.Length);
+            requeststream.Write(bodyBytes, 0, bodyBytes.Length);
             requeststream.Close();
 
             try
@@ -282,18 +278,18 @@ namespace WiDataCache
                         }
                         else
                         {
-                            XmlNode oNode = xmlDoc.SelectSingleNode(errcodePath);
-                            if (oNode != null)
+                            XmlNode errNode = xmlDoc.SelectSingleNode(errcodePath);
+                            if (errNode != null)
                             {
                                 // Error code 002 maps to 10006 and 003 maps to 10004. Any other
                                 // code found here keeps the starting status 2.
-                                if (oNode.InnerText == "002")
+                                if (errNode.InnerText == "002")
                                 {
                                     //需要删除资源的情况
                                     strOutPut = CreatErrorDesc("10006", "");
                                 }
                                 //用户验证不通过的情况
-                                else if (oNode.InnerText == "003")
+                                else if (errNode.InnerText == "003")
                                 {
                                     strOutPut = CreatErrorDesc("10004", "");
                                 }
@@ -395,7 +391,6 @@ namespace WiDataCache
             int size = 0;
             //已发送的总字节数
             long sendbyte = 0;
-            long total = totallen;
 
 
             // The opening boundary and file header count as sent before any file bytes, so the
@@ -405,7 +400,7 @@ namespace WiDataCache
             requeststream.Write(fileheaderbytes, 0, fileheaderbytes.Length);
             if (callBack != null)
             {
-                callBack(null, sendbyte, total, "0");
+                callBack(null, sendbyte, totallen, "0");
             }
             //数据一写入一边返回
             try
@@ -416,7 +411,7 @@ namespace WiDataCache
                     requeststream.Write(buffer, 0, size);
                     if (callBack != null)
                     {
-                        callBack(null, sendbyte, total, "0");
+                        callBack(null, sendbyte, totallen, "0");
                     }
                 }
             }
@@ -434,15 +429,15 @@ namespace WiDataCache
             // starts with its own CRLF and boundary, so that CRLF also ends the file part, and the
             // closing boundary follows the last field.
             stream.Position = 0;
-            byte[] s = new byte[stream.Length];
+            byte[] fieldBytes = new byte[stream.Length];
             // The byte count grows by the field length before the write, so the last callbacks
             // reach the total set in ContentLength.
-            sendbyte += s.Length;
-            stream.Read(s, 0, s.Length);
-            requeststream.Write(s, 0, s.Length);
+            sendbyte += fieldBytes.Length;
+            stream.Read(fieldBytes, 0, fieldBytes.Length);
+            requeststream.Write(fieldBytes, 0, fieldBytes.Length);
             if (callBack != null)
             {
-                callBack(null, sendbyte, total, "0");
+                callBack(null, sendbyte, totallen, "0");
             }
             stream.Close();
 
@@ -450,7 +445,7 @@ namespace WiDataCache
             requeststream.Write(boundarybytesend, 0, boundarybytesend.Length);
             if (callBack != null)
             {
-                callBack(null, sendbyte, total, "0");
+                callBack(null, sendbyte, totallen, "0");
             }
 
             try
@@ -490,9 +485,7 @@ namespace WiDataCache
             if (IsURL(url) == true)
             {
                 Uri objUrl = new Uri(url);
-                WebRequest webRequest = WebRequest.Create(objUrl);
-
-                HttpWebRequest httpRequest = (HttpWebRequest)webRequest;
+                HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(objUrl);
                 FileStream writeStream = null;
 
                 try
@@ -502,25 +495,25 @@ namespace WiDataCache
                     Stream stm = httpResponse.GetResponseStream();
                     writeStream = new FileStream(fileSavePath, FileMode.Create);
                     byte[] arrayBytes = new byte[8192];
-                    int contain = 0;
+                    int bytesRead = 0;
                     long numRead = 0;
                     //对于一些http的URL来说我们可以这么获取文件总大小  
                     long total = httpResponse.ContentLength;
                     //然后从服务器端获取文件流  
-                    contain = stm.Read(arrayBytes, 0, arrayBytes.Length);
-                    numRead = contain;
-                    while (contain > 0)
+                    bytesRead = stm.Read(arrayBytes, 0, arrayBytes.Length);
+                    numRead = bytesRead;
+                    while (bytesRead > 0)
                     {
                         //写入目标流  
-                        writeStream.Write(arrayBytes, 0, contain);
+                        writeStream.Write(arrayBytes, 0, bytesRead);
                         //为用户自定义回调函数传递参数  
                         if (callBack != null)
                         {
                             callBack(obj, numRead, total, "0");
                         }
                         //继续读取文件流  
-                        contain = stm.Read(arrayBytes, 0, arrayBytes.Length);
-                        numRead += contain;
+                        bytesRead = stm.Read(arrayBytes, 0, arrayBytes.Length);
+                        numRead += bytesRead;
                     }
                     writeStream.Close();
                     stm.Close();
