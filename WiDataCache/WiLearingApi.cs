@@ -94,12 +94,12 @@ namespace WiDataCache
                 WriterLogs.WriteLogToTxt("DoHttpRequest", "WiDataCache", "WiLearningApi", 1, e.Message);
                 // Any web failure is turned into status 10003 instead of being thrown to the
                 // caller.
-                strContent = CreatErrorDesc("10003", "");
+                strContent = CreatErrorDesc(CErrorCode.ERR_SERVER_HTTP_EXCEPTION, "");
             }
             catch (XmlException e)
             {
                 WriterLogs.WriteLogToTxt("DoHttpRequest", "WiDataCache", "WiLearningApi", 1, e.Message);
-                strContent = CreatErrorDesc("10005", "");
+                strContent = CreatErrorDesc(CErrorCode.ERR_XML_PARSE_EXCEPTION, "");
             }
             finally
             {
@@ -202,7 +202,7 @@ namespace WiDataCache
             {
                 stream.Close();
                 WriterLogs.WriteLogToTxt("HttpPostData", "WiDataCache", "WiLearningApi", 1, e.Message);
-                return CreatErrorDesc("10003", "");
+                return CreatErrorDesc(CErrorCode.ERR_SERVER_HTTP_EXCEPTION, "");
             }
         }
 
@@ -244,7 +244,7 @@ namespace WiDataCache
         public static string CheckResponseXML(string strXml, string statusPath = "/info/header/status", string contentPath = "/info/body", string errcodePath = "/info/error/code")
         {
             // Status 2 is the fallback for every path that does not set something else.
-            string strOutPut = CreatErrorDesc("2", "");
+            string strOutPut = CreatErrorDesc(CErrorCode.ERR_UNKNOWN, "");
             if (strXml == "" || strXml == null)
             {
                 return strOutPut;
@@ -269,11 +269,11 @@ namespace WiDataCache
                             XmlNode conNode = xmlDoc.SelectSingleNode(contentPath);
                             if (conNode != null)
                             {
-                                strOutPut = CreatErrorDesc("0", conNode.OuterXml);
+                                strOutPut = CreatErrorDesc(CErrorCode.NO_ERROR, conNode.OuterXml);
                             }
                             else
                             {
-                                strOutPut = CreatErrorDesc("0", "");
+                                strOutPut = CreatErrorDesc(CErrorCode.NO_ERROR, "");
                             }
                         }
                         else
@@ -286,30 +286,30 @@ namespace WiDataCache
                                 if (errNode.InnerText == "002")
                                 {
                                     //需要删除资源的情况
-                                    strOutPut = CreatErrorDesc("10006", "");
+                                    strOutPut = CreatErrorDesc(CErrorCode.ERR_SERVER_PASSWORD, "");
                                 }
                                 //用户验证不通过的情况
                                 else if (errNode.InnerText == "003")
                                 {
-                                    strOutPut = CreatErrorDesc("10004", "");
+                                    strOutPut = CreatErrorDesc(CErrorCode.ERR_SERVER_LOGIN_PARAM, "");
                                 }
                             }
                             else
                             {
-                                strOutPut = CreatErrorDesc("2", "");
+                                strOutPut = CreatErrorDesc(CErrorCode.ERR_UNKNOWN, "");
                             }
                         }
                     }
                     else
                     {
-                        strOutPut = CreatErrorDesc("2", "");
+                        strOutPut = CreatErrorDesc(CErrorCode.ERR_UNKNOWN, "");
                     }
                 }
             }
             catch (Exception e)
             {
                 WriterLogs.WriteLogToTxt("CheckResponseXML", "WiDataCache", "WiLearningApi", 1, e.Message);
-                strOutPut = CreatErrorDesc("10005", "");
+                strOutPut = CreatErrorDesc(CErrorCode.ERR_XML_PARSE_EXCEPTION, "");
             }
             return strOutPut;
         }
@@ -378,7 +378,7 @@ namespace WiDataCache
             {
                 fileStream.Close();
                 WriterLogs.WriteLogToTxt("UpLoadFile", "WiDataCache", "WiLearningApi", 1, e.Message);
-                return CreatErrorDesc("10003", "");
+                return CreatErrorDesc(CErrorCode.ERR_SERVER_HTTP_EXCEPTION, "");
             }
 
             // The buffer is capped at the file size so a small file does not get a larger buffer.
@@ -400,7 +400,7 @@ namespace WiDataCache
             requeststream.Write(fileheaderbytes, 0, fileheaderbytes.Length);
             if (callBack != null)
             {
-                callBack(null, sendbyte, totallen, "0");
+                callBack(null, sendbyte, totallen, CErrorCode.NO_ERROR);
             }
             //数据一写入一边返回
             try
@@ -411,7 +411,7 @@ namespace WiDataCache
                     requeststream.Write(buffer, 0, size);
                     if (callBack != null)
                     {
-                        callBack(null, sendbyte, totallen, "0");
+                        callBack(null, sendbyte, totallen, CErrorCode.NO_ERROR);
                     }
                 }
             }
@@ -420,7 +420,7 @@ namespace WiDataCache
                 fileStream.Close();
                 requeststream.Close();
                 WriterLogs.WriteLogToTxt("UpLoadFile", "WiDataCache", "WiLearningApi", 1, e.Message);
-                return CreatErrorDesc("10003", "");
+                return CreatErrorDesc(CErrorCode.ERR_SERVER_HTTP_EXCEPTION, "");
             }
 
             fileStream.Close();
@@ -437,7 +437,7 @@ namespace WiDataCache
             requeststream.Write(fieldBytes, 0, fieldBytes.Length);
             if (callBack != null)
             {
-                callBack(null, sendbyte, totallen, "0");
+                callBack(null, sendbyte, totallen, CErrorCode.NO_ERROR);
             }
             stream.Close();
 
@@ -445,7 +445,7 @@ namespace WiDataCache
             requeststream.Write(boundarybytesend, 0, boundarybytesend.Length);
             if (callBack != null)
             {
-                callBack(null, sendbyte, totallen, "0");
+                callBack(null, sendbyte, totallen, CErrorCode.NO_ERROR);
             }
 
             try
@@ -466,7 +466,7 @@ namespace WiDataCache
             {
                 requeststream.Close();
                 WriterLogs.WriteLogToTxt("UpLoadFile", "WiDataCache", "WiLearningApi", 1, e.Message);
-                return CreatErrorDesc("10003", "");
+                return CreatErrorDesc(CErrorCode.ERR_SERVER_HTTP_EXCEPTION, "");
             }
         }
 
@@ -480,7 +480,7 @@ namespace WiDataCache
         {
             // This returns the bare code "0" or "2" on success or when the URL is rejected, but a
             // full XML status string on a web error. Callers must handle both forms.
-            string strOutPut = "2";
+            string strOutPut = CErrorCode.ERR_UNKNOWN;
 
             if (IsURL(url) == true)
             {
@@ -509,7 +509,7 @@ namespace WiDataCache
                         //为用户自定义回调函数传递参数  
                         if (callBack != null)
                         {
-                            callBack(obj, numRead, total, "0");
+                            callBack(obj, numRead, total, CErrorCode.NO_ERROR);
                         }
                         //继续读取文件流  
                         bytesRead = stm.Read(arrayBytes, 0, arrayBytes.Length);
@@ -521,7 +521,7 @@ namespace WiDataCache
                     // compared with the expected total.
                     if (File.Exists(fileSavePath) == true)
                     {
-                        strOutPut = "0";
+                        strOutPut = CErrorCode.NO_ERROR;
                     }
                 }
                 catch (WebException e)
@@ -530,10 +530,10 @@ namespace WiDataCache
                     {
                         // A failure is reported to the callback with zero progress and code 10003
                         // before the error result is returned.
-                        callBack(obj, 0, 0, "10003");
+                        callBack(obj, 0, 0, CErrorCode.ERR_SERVER_HTTP_EXCEPTION);
                     }
                     WriterLogs.WriteLogToTxt("DownLoadFile", "WiDataCache", "WiLearningApi", 1, e.Message);
-                    return CreatErrorDesc("10003", "");
+                    return CreatErrorDesc(CErrorCode.ERR_SERVER_HTTP_EXCEPTION, "");
                 }
                 finally
                 {
