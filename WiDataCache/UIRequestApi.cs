@@ -271,21 +271,21 @@ namespace WiDataCache
             try
             {
                 XElement xEle = new XElement("SchoolList",
-                    from a in collection
+                    from school in collection
                     select new XElement("School",
-                        new XAttribute("Id", a.DataID),
-                        new XAttribute("Name", a.ShowName),
-                        new XAttribute("SchoolCode", a.DataCode == null ? "" : a.DataCode),
-                        from b in a.Children
+                        new XAttribute("Id", school.DataID),
+                        new XAttribute("Name", school.ShowName),
+                        new XAttribute("SchoolCode", school.DataCode == null ? "" : school.DataCode),
+                        from grade in school.Children
                         select new XElement("Grade"
-                            , new XAttribute("Id", b.DataID)
-                            , new XAttribute("Name", b.ShowName)
-                            , new XAttribute("GradeCode", b.DataCode == null ? "" : b.DataCode)
-                            , from c in b.Children
+                            , new XAttribute("Id", grade.DataID)
+                            , new XAttribute("Name", grade.ShowName)
+                            , new XAttribute("GradeCode", grade.DataCode == null ? "" : grade.DataCode)
+                            , from classItem in grade.Children
                               select new XElement("Class"
-                                  , new XAttribute("Id", c.DataID)
-                                  , new XAttribute("Name", c.ShowName)
-                                  , new XAttribute("ClassCode", c.DataCode == null ? "" : c.DataCode))))
+                                  , new XAttribute("Id", classItem.DataID)
+                                  , new XAttribute("Name", classItem.ShowName)
+                                  , new XAttribute("ClassCode", classItem.DataCode == null ? "" : classItem.DataCode))))
                         );
                 XmlString = xEle.ToString();
             }
@@ -459,15 +459,13 @@ namespace WiDataCache
         /// <returns></returns>
         public String login(String classID, String teacherID, String subjectID, String password)
         {
-            String strResult = "2";
             if (classID == "" || teacherID == "" || subjectID == "")
             {
                 return String.Format("<root><status>{0}</status><content>{1}</content></root>", "20000", "");
             }
 
             RemoveDownloadList();
-            strResult = GetStudentAndMaterial(classID, teacherID, subjectID, password);
-            return strResult;
+            return GetStudentAndMaterial(classID, teacherID, subjectID, password);
         }
 
         /// <summary>
@@ -705,11 +703,7 @@ namespace WiDataCache
         /// <returns></returns>
         private String GetRandomFileName()
         {
-            String filename = "";
-
-            filename = System.IO.Path.GetRandomFileName();
-
-            return filename;
+            return System.IO.Path.GetRandomFileName();
         }
 
         /// <summary>
@@ -854,14 +848,14 @@ namespace WiDataCache
                 if (collection != null)
                 {
                     XElement xEle = new XElement("StudentList",
-                            from a in collection
+                            from pupil in collection
                             select new XElement("Student",
-                                new XElement("Account", a.Account),
-                                new XElement("Name", a.StudentName),
-                                new XElement("SeatNo", a.SeatNo),
-                                new XElement("UserID", a.UserID),
-                                new XElement("Score", a.Score),
-                                new XElement("Group", a.Group))
+                                new XElement("Account", pupil.Account),
+                                new XElement("Name", pupil.StudentName),
+                                new XElement("SeatNo", pupil.SeatNo),
+                                new XElement("UserID", pupil.UserID),
+                                new XElement("Score", pupil.Score),
+                                new XElement("Group", pupil.Group))
                            );
                     XDocument xdoc = new XDocument(new XDeclaration("1.0", "utf-8", "yes"), xEle);
                     xmlString = xdoc.ToString();
@@ -928,18 +922,18 @@ namespace WiDataCache
                 if (collection != null)
                 {
                     XElement xEle = new XElement("MaterialList",
-                            from a in collection
+                            from material in collection
                             select new XElement("Material",
-                                new XElement("BookCode", a.MaterialCode),
-                                new XElement("BookName", a.MaterialName),
-                                new XElement("CoverPath", a.MaterialCoverPath),
+                                new XElement("BookCode", material.MaterialCode),
+                                new XElement("BookName", material.MaterialName),
+                                new XElement("CoverPath", material.MaterialCoverPath),
                                 new XElement("FileList",
-                                    from b in a.Children
+                                    from file in material.Children
                                     select new XElement("File",
-                                        new XElement("FileID", b.FileID),
-                                        new XElement("FileName", b.FileName),
-                                        new XElement("FilePath", b.FilePath),
-                                        new XElement("FileStatus", b.FileStatus)
+                                        new XElement("FileID", file.FileID),
+                                        new XElement("FileName", file.FileName),
+                                        new XElement("FilePath", file.FilePath),
+                                        new XElement("FileStatus", file.FileStatus)
                                     )
                                 )
                             )
@@ -964,7 +958,6 @@ namespace WiDataCache
         /// <returns></returns>
         public String UploadFile2Cloud(String classInfo, String zipPath, Int32 type, Int32 publish = 2)
         {
-            String strResult = "";
             String Url = _ServerAddress + "/learning/classroom/activity/create.so";
             System.Collections.Specialized.NameValueCollection paramcollection = new System.Collections.Specialized.NameValueCollection();
             paramcollection.Add("type", type.ToString());
@@ -982,8 +975,7 @@ namespace WiDataCache
                 fileCollection.Add(fileItem);
             }
 
-            strResult = PostFileToCloud(Url, 30000, fileCollection, paramcollection);
-            return strResult;
+            return PostFileToCloud(Url, 30000, fileCollection, paramcollection);
         }
 
         /// <summary>
@@ -1090,14 +1082,11 @@ namespace WiDataCache
         /// <returns></returns>
         private String PostFileToCloud(String httpURL, int timeOut = 120000, DCPostFileCollection fileList = null, System.Collections.Specialized.NameValueCollection param = null)
         {
-            String strResult = "";
             if (httpURL == "" || (httpURL.StartsWith(@"http://") == false && httpURL.StartsWith(@"https://") == false))
             {
                 return FormatReturnXML("10001");
             }
-            strResult = CheckResponseXML(WiLearingApi.HttpPostData(httpURL, timeOut, fileList, param), false);
-
-            return strResult;
+            return CheckResponseXML(WiLearingApi.HttpPostData(httpURL, timeOut, fileList, param), false);
         }
 
         #region 学生分数
@@ -1159,14 +1148,14 @@ namespace WiDataCache
             {
                 for (int m = 0; m < _PupilCollection.Count; m++)
                 {
-                    DCScoreBase tmpbase = new DCScoreBase();
-                    tmpbase.SignCode = signcode;
-                    tmpbase.Source = source;
-                    tmpbase.DateTime = setDateTime;
-                    tmpbase.Score = score;
+                    DCScoreBase scoreItem = new DCScoreBase();
+                    scoreItem.SignCode = signcode;
+                    scoreItem.Source = source;
+                    scoreItem.DateTime = setDateTime;
+                    scoreItem.Score = score;
 
                     _PupilCollection[m].Score += score;
-                    _PupilCollection[m].ScoreList.Add(tmpbase);
+                    _PupilCollection[m].ScoreList.Add(scoreItem);
                 }
                 return;
             }
@@ -1182,14 +1171,14 @@ namespace WiDataCache
                         return;
                     }
 
-                    DCScoreBase tmpbase = new DCScoreBase();
-                    tmpbase.SignCode = signcode;
-                    tmpbase.Source = source;
-                    tmpbase.DateTime = setDateTime;
-                    tmpbase.Score = score;
+                    DCScoreBase scoreItem = new DCScoreBase();
+                    scoreItem.SignCode = signcode;
+                    scoreItem.Source = source;
+                    scoreItem.DateTime = setDateTime;
+                    scoreItem.Score = score;
 
                     _PupilCollection[m].Score += score;
-                    _PupilCollection[m].ScoreList.Add(tmpbase);
+                    _PupilCollection[m].ScoreList.Add(scoreItem);
 
                     break;
                 }
@@ -1376,14 +1365,14 @@ namespace WiDataCache
                 if (_PupilCollection != null)
                 {
                     XElement xEle = new XElement("root",
-                            from a in _PupilCollection
-                            where a.Account == Account
+                            from pupil in _PupilCollection
+                            where pupil.Account == Account
                             select new XElement("ScoreList",
-                                from b in a.ScoreList
-                                where Date == "" || b.DateTime == Date
+                                from score in pupil.ScoreList
+                                where Date == "" || score.DateTime == Date
                                 select new XElement("item",
-                                    new XElement("quizType", b.Source),
-                                    new XElement("score", b.Score))
+                                    new XElement("quizType", score.Source),
+                                    new XElement("score", score.Score))
                            ));
                     strXml = FormatReturnXML("0",xEle.ToString());
                 }
@@ -1467,17 +1456,17 @@ namespace WiDataCache
                 if (_PupilCollection != null)
                 {
                     XElement xEle = new XElement("root",
-                            from g in _PupilCollection.Select(a => a.Group).Distinct()
+                            from g in _PupilCollection.Select(pupil => pupil.Group).Distinct()
                             select new XElement("GroupList",
                                 new XElement("id",g),
                                 new XElement("StudentList",
-                                    from b in _PupilCollection
-                                    where b.Group == g
+                                    from pupil in _PupilCollection
+                                    where pupil.Group == g
                                     select new XElement("Student",
-                                        new XElement("Account",b.Account),
-                                        new XElement("StudentName", b.StudentName),
-                                        new XElement("Score", b.Score),
-                                        new XElement("SeatNo", b.SeatNo))
+                                        new XElement("Account",pupil.Account),
+                                        new XElement("StudentName", pupil.StudentName),
+                                        new XElement("Score", pupil.Score),
+                                        new XElement("SeatNo", pupil.SeatNo))
                                 )
                            ));
                     strXml = FormatReturnXML("0", xEle.ToString());
@@ -1526,10 +1515,10 @@ namespace WiDataCache
                     new XElement("groupList", 
                         new XElement("group", 
                             new XAttribute("id", _ClassID),
-                            from a in stuXml.Elements("Item")
+                            from item in stuXml.Elements("Item")
                             select new XElement("student",
-                                new XAttribute("account", a.Element("Account").Value),
-                                new XAttribute("UserName", a.Element("Name") == null || a.Element("Name").Value == null ? "" : a.Element("Name").Value)
+                                new XAttribute("account", item.Element("Account").Value),
+                                new XAttribute("UserName", item.Element("Name") == null || item.Element("Name").Value == null ? "" : item.Element("Name").Value)
                             ))));
              xDoc = new XDocument(new XDeclaration("1.0", "utf-8", "yes"), xEle);
             }
@@ -1631,18 +1620,18 @@ namespace WiDataCache
                     new XAttribute("gradeId", _GradeCode),
                     new XAttribute("termId", _TermID),
                     new XAttribute("classId", _ClassID)),
-                        from a in stuXml.Elements("Item")
+                        from item in stuXml.Elements("Item")
                         select new XElement("testUser",
                             new XAttribute("endAnswerTime", ""),
                             new XAttribute("startAnswerTime", ""),
                             new XAttribute("teacherNote", ""),
-                            new XAttribute("userScore", a.Element("Score").Value),
-                            new XAttribute("userName", a.Element("Name") == null || a.Element("Name").Value == null ? "" : a.Element("Name").Value),
-                            new XAttribute("account", a.Element("Account").Value),
+                            new XAttribute("userScore", item.Element("Score").Value),
+                            new XAttribute("userName", item.Element("Name") == null || item.Element("Name").Value == null ? "" : item.Element("Name").Value),
+                            new XAttribute("account", item.Element("Account").Value),
                             new XElement("userAnswerList",
                                 new XElement("userAnswer",
                                     new XAttribute("teacherNote", ""),
-                                    new XAttribute("answerScore", a.Element("Score").Value),
+                                    new XAttribute("answerScore", item.Element("Score").Value),
                                     new XAttribute("answerStatus", "0"),
                                     new XAttribute("answerCostTime", "10"),
                                     new XAttribute("userAnswer", ""),
@@ -1726,9 +1715,8 @@ namespace WiDataCache
 
                 filename = ZipFilePath;
             }
-            catch (Exception err) 
+            catch (Exception) 
             {
-                err.Message.ToString();
             }
 
             return filename;
@@ -1771,9 +1759,8 @@ namespace WiDataCache
 
                 filename = ZipFilePath;
             }
-            catch (Exception err) 
+            catch (Exception) 
             {
-                err.Message.ToString();
             }
 
             return filename;
