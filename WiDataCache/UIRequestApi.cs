@@ -171,7 +171,7 @@ namespace WiDataCache
         /// <returns></returns>
         private String CheckResponseXML(String strXml, Boolean isWrite = true, String statusPath = "/info/header/status", String contentPath = "/info/body", String errcodePath = "/info/error/code")
         {
-            String strResult = FormatReturnXML("2", "");
+            String strResult = FormatReturnXML(CErrorCode.ERR_UNKNOWN, "");
             if (strXml == "" || strXml == null)
             {
                 return strResult;
@@ -195,9 +195,9 @@ namespace WiDataCache
                             if (bodyNode != null)
                             {
                                 if (isWrite == true)
-                                { strResult = FormatReturnXML("0", bodyNode.OuterXml); }
+                                { strResult = FormatReturnXML(CErrorCode.NO_ERROR, bodyNode.OuterXml); }
                                 else
-                                { strResult = FormatReturnXML("0", ""); }
+                                { strResult = FormatReturnXML(CErrorCode.NO_ERROR, ""); }
                             }
                         }
                         else
@@ -206,19 +206,19 @@ namespace WiDataCache
                             if (errNode != null)
                             {
                                 if (errNode.InnerText == "002")
-                                { strResult = FormatReturnXML("10006", ""); }
+                                { strResult = FormatReturnXML(CErrorCode.ERR_SERVER_PASSWORD, ""); }
                                 else if (errNode.InnerText == "003")
-                                { strResult = FormatReturnXML("10004", ""); }
+                                { strResult = FormatReturnXML(CErrorCode.ERR_SERVER_LOGIN_PARAM, ""); }
                             }
                             else
                             {
-                                strResult = FormatReturnXML("2", "");
+                                strResult = FormatReturnXML(CErrorCode.ERR_UNKNOWN, "");
                             }
                         }
                     }
                     else
                     {
-                        strResult = FormatReturnXML("2", "");
+                        strResult = FormatReturnXML(CErrorCode.ERR_UNKNOWN, "");
                     }
                 }
                 else
@@ -227,7 +227,7 @@ namespace WiDataCache
             catch (Exception err)
             {
                 WriterLogs.WriteLogToTxt("CheckResponseXML", "WiDataCache", "UIRequestApi", 1, err.Message, "");
-                strResult = FormatReturnXML("10005", "");
+                strResult = FormatReturnXML(CErrorCode.ERR_XML_PARSE_EXCEPTION, "");
             }
 
             return strResult;
@@ -248,12 +248,12 @@ namespace WiDataCache
             xDoc.LoadXml(strResult);
 
             XmlNode xNode = xDoc.SelectSingleNode("root/status");
-            if (xNode != null && xNode.InnerText == "0")
+            if (xNode != null && xNode.InnerText == CErrorCode.NO_ERROR)
             {
                 if (_SchoolList == null)
                 { _SchoolList = new DCDataCollection(); }
                 ParseClassRoomXML(_SchoolList, xDoc);
-                strResult = FormatReturnXML("0", ParseCollection2Xml(_SchoolList));
+                strResult = FormatReturnXML(CErrorCode.NO_ERROR, ParseCollection2Xml(_SchoolList));
             }
 
             return strResult;
@@ -387,7 +387,7 @@ namespace WiDataCache
             String strResult = "";
             if (classID == "")
             {
-                return FormatReturnXML("20000");
+                return FormatReturnXML(CErrorCode.ERR_PARAMETER);
             }
 
             String Url = _ServerAddress + "/learning/classroom/getClassRoomTeacher.so?classID="+ classID;
@@ -398,7 +398,7 @@ namespace WiDataCache
             xDoc.LoadXml(strResult);
 
             XmlNode xNode = xDoc.SelectSingleNode("root/status");
-            if (xNode != null && xNode.InnerText == "0")
+            if (xNode != null && xNode.InnerText == CErrorCode.NO_ERROR)
             {
                 if (_TeacherList == null)
                 { _TeacherList = new DCDataCollection(); }
@@ -461,7 +461,7 @@ namespace WiDataCache
         {
             if (classID == "" || teacherID == "" || subjectID == "")
             {
-                return String.Format("<root><status>{0}</status><content>{1}</content></root>", "20000", "");
+                return String.Format("<root><status>{0}</status><content>{1}</content></root>", CErrorCode.ERR_PARAMETER, "");
             }
 
             RemoveDownloadList();
@@ -598,7 +598,7 @@ namespace WiDataCache
         {
             if (classID == null || teacherID == null || subjectID == null)
             {
-                return FormatReturnXML("10004", "");
+                return FormatReturnXML(CErrorCode.ERR_SERVER_LOGIN_PARAM, "");
             }
 
             String strResult;
@@ -620,7 +620,7 @@ namespace WiDataCache
             xDoc.LoadXml(strResult);
 
             XmlNode xNode = xDoc.SelectSingleNode("root/status");
-            if (xNode != null && xNode.InnerText == "0")
+            if (xNode != null && xNode.InnerText == CErrorCode.NO_ERROR)
             {
                 //获取登录参数信息
                 UpdateLoginParam(classID, teacherID, subjectID, password);
@@ -633,7 +633,7 @@ namespace WiDataCache
                 XmlNodeList materialList = xDoc.GetElementsByTagName("TextBook");
                 ExtractMaterialInf(materialList);
 
-                strResult = FormatReturnXML("0", "");
+                strResult = FormatReturnXML(CErrorCode.NO_ERROR, "");
             }
             return strResult;
         }
@@ -824,11 +824,11 @@ namespace WiDataCache
 
             if (strXml != "")
             {
-                strXml = FormatReturnXML("0", strXml);
+                strXml = FormatReturnXML(CErrorCode.NO_ERROR, strXml);
             }
             else
             {
-                strXml = FormatReturnXML("10012");
+                strXml = FormatReturnXML(CErrorCode.ERR_NODATA);
             }
 
             return strXml;
@@ -899,11 +899,11 @@ namespace WiDataCache
 
             if (strXml != "")
             {
-                strXml = FormatReturnXML("0", strXml);
+                strXml = FormatReturnXML(CErrorCode.NO_ERROR, strXml);
             }
             else
             {
-                strXml = FormatReturnXML("10012");
+                strXml = FormatReturnXML(CErrorCode.ERR_NODATA);
             }
             return strXml;
         }
@@ -994,7 +994,7 @@ namespace WiDataCache
             //判断原件是否压缩成功
             if (sourceZip == "")
             {
-                return "30000";
+                return CErrorCode.ERR_FILE_NOTFIND;
             }
 
             //设置上传路径
@@ -1013,7 +1013,7 @@ namespace WiDataCache
                 keyCollection = paramcollection
             });
            
-            return "0";
+            return CErrorCode.NO_ERROR;
         }
 
         /// <summary>
@@ -1084,7 +1084,7 @@ namespace WiDataCache
         {
             if (httpURL == "" || (httpURL.StartsWith(@"http://") == false && httpURL.StartsWith(@"https://") == false))
             {
-                return FormatReturnXML("10001");
+                return FormatReturnXML(CErrorCode.ERR_SERVER_ADDRESS_ISNULL);
             }
             return CheckResponseXML(WiLearingApi.HttpPostData(httpURL, timeOut, fileList, param), false);
         }
@@ -1192,10 +1192,10 @@ namespace WiDataCache
         /// <returns></returns>
         public String SetStudentScore(String scoreXml, String signcode = "", Int32 source = 0, String datetime = "")
         {
-            String strResult = FormatReturnXML("2", "");
+            String strResult = FormatReturnXML(CErrorCode.ERR_UNKNOWN, "");
             if (_PupilCollection == null)
             {
-                return FormatReturnXML("30002");
+                return FormatReturnXML(CErrorCode.ERR_NO_STUDENT);
             }
 
             XmlDocument xDoc = new XmlDocument();
@@ -1206,7 +1206,7 @@ namespace WiDataCache
             }
             catch (Exception)
             {
-                return FormatReturnXML("10005", "");
+                return FormatReturnXML(CErrorCode.ERR_XML_PARSE_EXCEPTION, "");
             }
 
             XmlNodeList itemList = xDoc.SelectNodes("ItemList/Item");
@@ -1232,7 +1232,7 @@ namespace WiDataCache
 
             AsyncUploadScore2Cloud(scoreXml);
 
-            return FormatReturnXML("0");
+            return FormatReturnXML(CErrorCode.NO_ERROR);
         }
 
         /// <summary>
@@ -1262,7 +1262,7 @@ namespace WiDataCache
 
             if (_PupilCollection == null)
             {
-                return FormatReturnXML("30002");
+                return FormatReturnXML(CErrorCode.ERR_NO_STUDENT);
             }
 
             Int32 returnValue = 0;
@@ -1274,23 +1274,23 @@ namespace WiDataCache
 
             switch (returnValue)
             {
-                case -1:
-                    return FormatReturnXML("-1");                
-                case 0:
-                    return FormatReturnXML("30000");             
-                case 2:
-                    return FormatReturnXML("30001");
+                case CErrorCode.IFAILED:
+                    return FormatReturnXML(CErrorCode.ERR_FAILED);                
+                case CErrorCode.INOTFIND:
+                    return FormatReturnXML(CErrorCode.ERR_FILE_NOTFIND);             
+                case CErrorCode.IEXCEPTION:
+                    return FormatReturnXML(CErrorCode.ERR_FILE_EXCEPTION);
                 default:
                     //日期格式转换
                     takeDate = SafeParseDateTime(takeDate);
 
                     if(vclassName!="" && vclassName!=className)
                     {
-                        return FormatReturnXML("10010");//班级不符合
+                        return FormatReturnXML(CErrorCode.ERR_CLASS_NOMATE);//班级不符合
                     }
                     if(vsubjectName!="" && vsubjectName!=subjectName)
                     {
-                        return FormatReturnXML("10011");//科目不符合
+                        return FormatReturnXML(CErrorCode.ERR_SUBJECT_NOMATE);//科目不符合
                     }
 
                     for (int n = 0; n < importData.Rows.Count;n++ )
@@ -1302,7 +1302,7 @@ namespace WiDataCache
 
                     UploadImportScore(importData);
 
-                    return FormatReturnXML("0");
+                    return FormatReturnXML(CErrorCode.NO_ERROR);
                     
             }
         }
@@ -1335,7 +1335,7 @@ namespace WiDataCache
         public Int32 ExportStudentScore(String savePath, String className = "", String subjectName = "",
             String codeLabel = "", String dateLabel = "", String classLabel = "", String subjectLabel = "", String indexLabel = "", String stuNoLabel = "", String nameLabel = "", String scoreLabel = "")
         {
-            Int32 result = -1;
+            Int32 result = CErrorCode.IFAILED;
             try
             {
                 result = CExcelHelper.ExportExcelFile(savePath, _PupilCollection, className, subjectName, codeLabel, dateLabel, classLabel, subjectLabel, indexLabel, stuNoLabel, nameLabel, scoreLabel);
@@ -1344,7 +1344,7 @@ namespace WiDataCache
             catch (Exception err)
             {
                 WriterLogs.WriteLogToTxt("ExportStudentScore", "WiDataCache", "WiLearningApi", 1, err.Message, "");
-                result = 2;
+                result = CErrorCode.IEXCEPTION;
             }
 
             return result;
@@ -1374,12 +1374,12 @@ namespace WiDataCache
                                     new XElement("quizType", score.Source),
                                     new XElement("score", score.Score))
                            ));
-                    strXml = FormatReturnXML("0",xEle.ToString());
+                    strXml = FormatReturnXML(CErrorCode.NO_ERROR,xEle.ToString());
                 }
             }
             catch (Exception err)
             {
-                strXml = FormatReturnXML("10005");
+                strXml = FormatReturnXML(CErrorCode.ERR_XML_PARSE_EXCEPTION);
                 WriterLogs.WriteLogToTxt("GetStudentScoreDetail", "WiDataCache", "UIRequestApi", 1, err.Message, "");
             }
 
@@ -1412,7 +1412,7 @@ namespace WiDataCache
         {
             if (_PupilCollection == null)
             {
-                return FormatReturnXML("30002");
+                return FormatReturnXML(CErrorCode.ERR_NO_STUDENT);
             }
 
             XmlDocument xDoc = new XmlDocument();
@@ -1423,7 +1423,7 @@ namespace WiDataCache
             }
             catch (Exception)
             {
-                return "10005";
+                return CErrorCode.ERR_XML_PARSE_EXCEPTION;
             }
 
             XmlNodeList groupList = xDoc.SelectNodes("Group");
@@ -1439,7 +1439,7 @@ namespace WiDataCache
                     UpdateStudentGroup(item.InnerText, settingGroup);
                 }
             }
-            return FormatReturnXML("0");
+            return FormatReturnXML(CErrorCode.NO_ERROR);
         }
         #endregion
 
@@ -1469,12 +1469,12 @@ namespace WiDataCache
                                         new XElement("SeatNo", pupil.SeatNo))
                                 )
                            ));
-                    strXml = FormatReturnXML("0", xEle.ToString());
+                    strXml = FormatReturnXML(CErrorCode.NO_ERROR, xEle.ToString());
                 }
             }
             catch (Exception err)
             {
-                strXml = FormatReturnXML("10005");
+                strXml = FormatReturnXML(CErrorCode.ERR_XML_PARSE_EXCEPTION);
                 WriterLogs.WriteLogToTxt("GetStudentByGroup", "WiDataCache", "UIRequestApi", 1, err.Message, "");
             }
 
@@ -1793,7 +1793,7 @@ namespace WiDataCache
             }
             catch (Exception)
             {
-                return FormatReturnXML("10005");
+                return FormatReturnXML(CErrorCode.ERR_XML_PARSE_EXCEPTION);
             }
 
             //获取导出文件所在目录
@@ -1803,7 +1803,7 @@ namespace WiDataCache
             //判断是否成功创建上传文件
             if (examPath == "" || answerPath == "")
             {
-                return "30000";//"生成上传文件失败";
+                return CErrorCode.ERR_FILE_NOTFIND;//"生成上传文件失败";
             }
 
             //获取服务器地址
@@ -1830,7 +1830,7 @@ namespace WiDataCache
             String strResult = WiLearingApi.UpLoadFile(examParam.url, examParam.fileKey, examParam.filePath, examParam.keyCollection, null);
             XDocument xDoc = XDocument.Parse(strResult);
             XElement statusEle = xDoc.Element("root").Element("status");
-            if (statusEle != null && statusEle.Value == "0")
+            if (statusEle != null && statusEle.Value == CErrorCode.NO_ERROR)
             {              
                 //删除已经创建的exam.zip文件
                 if (System.IO.File.Exists(examParam.filePath))
@@ -1847,13 +1847,13 @@ namespace WiDataCache
 
                 xDoc = XDocument.Parse(strResult);
                 XElement answerEle = xDoc.Element("root").Element("status");
-                if (answerEle != null && answerEle.Value == "0")
+                if (answerEle != null && answerEle.Value == CErrorCode.NO_ERROR)
                 {
-                    return "0";
+                    return CErrorCode.NO_ERROR;
                 }
             }
 
-            return "-1";
+            return CErrorCode.ERR_FAILED;
         }
 
         /// <summary>
@@ -1883,7 +1883,7 @@ namespace WiDataCache
             }
             catch (Exception)
             {
-                return FormatReturnXML("10005");
+                return FormatReturnXML(CErrorCode.ERR_XML_PARSE_EXCEPTION);
             }
 
             //获取导出文件所在目录
@@ -1893,7 +1893,7 @@ namespace WiDataCache
             //判断是否成功创建上传文件
             if (examPath == "" || answerPath == "")
             {
-                return "30000";//"生成上传文件失败";
+                return CErrorCode.ERR_FILE_NOTFIND;//"生成上传文件失败";
             }
 
             //获取服务器地址
@@ -1919,7 +1919,7 @@ namespace WiDataCache
 
             //异步上传文件
             CUpLoadQueue.Queue(examParam);
-            return "0";
+            return CErrorCode.NO_ERROR;
         }
  
 
