@@ -740,7 +740,7 @@ namespace WiDataCache
                         if (localPath != null && localPath != "")
                         {
                             materialInfo.MaterialCoverPath = localPath;
-                            materialInfo.MaterialStatus = 2;
+                            materialInfo.MaterialStatus = (int)FileStatusEnum.Initialized;
                         }
                         else
                         {
@@ -776,7 +776,7 @@ namespace WiDataCache
                             if (localPath != null && localPath != "")
                             {
                                 fileInfo.FilePath = localPath;
-                                fileInfo.FileStatus = 2;
+                                fileInfo.FileStatus = (int)FileStatusEnum.Initialized;
                             }
                             else
                             {
