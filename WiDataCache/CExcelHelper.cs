@@ -38,14 +38,14 @@ namespace WiDataCache
         {
             // Return codes are 0 when the file is absent, 1 when the header was read and 2 on any
             // Excel failure. -1 is only a starting value.
-            int errCode = -1;
+            int errCode = CErrorCode.IFAILED;
             if (!File.Exists(filePath))
             {
-                return 0;
+                return CErrorCode.INOTFIND;
             }
             // Worksheets is 1-based, so an index of 0 or below is raised to 1. ImportExcelFile
             // passes 0 and so gets the first sheet.
-            int i = index < 1 ? 1 : index;
+            int sheetIndex = index < 1 ? 1 : index;
             Microsoft.Office.Interop.Excel.Application myExcel = null;
             Workbook myBook = null;
             try
@@ -54,7 +54,7 @@ namespace WiDataCache
                 myBook = myExcel.Workbooks.Open(filePath);
                 // The sheet name is returned because the OLE DB query addresses a sheet by name,
                 // not by position.
-                sheetName = (myBook.Worksheets[i] as Worksheet).Name;
+                sheetName = (myBook.Worksheets[sheetIndex] as Worksheet).Name;
                 Worksheet mySht = (Worksheet)myBook.Worksheets[1];
 
                 Range item;
@@ -75,7 +75,7 @@ namespace WiDataCache
                 myBook = null;
                 myExcel.Quit();
                 myExcel = null;
-                errCode = 1;
+                errCode = CErrorCode.ISUCCESS;
             }
             catch (Exception)
             {
@@ -83,7 +83,7 @@ namespace WiDataCache
                     ((_Workbook)myBook).Close(Missing.Value, Missing.Value, Missing.Value);
                 if (myExcel != null)
                     myExcel.Quit();
-                errCode = 2;
+                errCode = CErrorCode.IEXCEPTION;
             }
 
             return errCode;
@@ -110,7 +110,7 @@ namespace WiDataCache
 
             if (!File.Exists(filePath))
             {
-                errCode = 0;
+                errCode = CErrorCode.INOTFIND;
                 return new System.Data.DataTable();
             }
 
@@ -136,7 +136,7 @@ namespace WiDataCache
             // rows are skipped and row 3 gives the column names. The open end at E reads to the
             // last used row. For a sheet named Sheet1 this gives "SELECT * FROM [Sheet1$A3:E]".
             string strExcel = "SELECT * FROM [" + sheetName + "$A3:E]";
-            OleDbDataAdapter myCommand = new OleDbDataAdapter(strExcel, conn);
+            OleDbDataAdapter adapter = new OleDbDataAdapter(strExcel, conn);
             if (dataTable == null)
             {
                 dataTable = new System.Data.DataTable();
@@ -145,13 +145,13 @@ namespace WiDataCache
             try
             {
                 // Fill opens and closes the connection itself when it was closed beforehand.
-                myCommand.Fill(dataTable);
-                errCode = 1;
+                adapter.Fill(dataTable);
+                errCode = CErrorCode.ISUCCESS;
             }
             catch (Exception exp)
             {
                 WriterLogs.WriteLogToTxt("CExcelHelper.ImportExcelFile", "WiDataCache", "CExcelHelper", 1, exp.Message);
-                errCode = 2;
+                errCode = CErrorCode.IEXCEPTION;
             }
 
             // A table object is returned even when the read fails, so callers must check errCode
@@ -183,7 +183,7 @@ namespace WiDataCache
         {
 
             // Return codes are 1 when the file is saved and 2 when saving fails.
-            int errCode = -1;
+            int errCode = CErrorCode.IFAILED;
             Microsoft.Office.Interop.Excel.Application excelApp = new Microsoft.Office.Interop.Excel.Application();
             //关闭提示
             excelApp.DisplayAlerts = false;
@@ -282,18 +282,17 @@ namespace WiDataCache
             //保存工作表
             try
             {
-                string FileName = filePath;
                 // Any existing file is deleted first so SaveAs writes a new file without an
                 // overwrite prompt.
-                if (File.Exists(FileName))
-                    File.Delete(FileName);
-                sheet.SaveAs(FileName);
-                errCode = 1;
+                if (File.Exists(filePath))
+                    File.Delete(filePath);
+                sheet.SaveAs(filePath);
+                errCode = CErrorCode.ISUCCESS;
             }
             catch (Exception exp)
             {
                 WriterLogs.WriteLogToTxt("CExcelHelper.ExportExcelFile", "WiDataCache", "WiLearningApi", 1, exp.Message);
-                errCode = 2;
+                errCode = CErrorCode.IEXCEPTION;
             }
 
             //退出Excel
