@@ -117,7 +117,7 @@ namespace Microsoft.Office.Interop.Excel
         public dynamic this[object r, object c]
         {
             get { return new Range(sheet, row + (int)r - 1, column + (int)c - 1, 1, 1); }
-            set { new Range(sheet, row + (int)r - 1, column + (int)c - 1, 1, 1).Value2 = (object)value; }
+            set { new Range(sheet, row + (int)r - 1, column + (int)c - 1, 1, 1).Value2 = value; }
         }
 
         public Indexer Offset => new Indexer((r, c) => new Range(sheet, row + (int)r, column + (int)c, rows, columns));
