@@ -157,7 +157,7 @@ namespace WiDataCache
         /// <returns></returns>
         private String FormatReturnXML(String errorcode, String content = "")
         {
-            return String.Format("<root><status>{0}</status><content>{1}</content></root>", errorcode, content);
+            return String.Format(CErrorCode.RETURN_XML_DESC, errorcode, content);
         }
 
         /// <summary>
@@ -461,7 +461,7 @@ namespace WiDataCache
         {
             if (classID == "" || teacherID == "" || subjectID == "")
             {
-                return String.Format("<root><status>{0}</status><content>{1}</content></root>", CErrorCode.ERR_PARAMETER, "");
+                return String.Format(CErrorCode.RETURN_XML_DESC, CErrorCode.ERR_PARAMETER, "");
             }
 
             RemoveDownloadList();

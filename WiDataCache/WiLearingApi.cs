@@ -22,7 +22,7 @@ namespace WiDataCache
         /// <returns></returns>
         private static string CreatErrorDesc(string errorCode, string content = "")
         {
-            return string.Format("<root><status>{0}</status><content>{1}</content></root>", errorCode,content);
+            return string.Format(CErrorCode.RETURN_XML_DESC, errorCode,content);
         }
         /// <summary>
         /// 验证 URL
