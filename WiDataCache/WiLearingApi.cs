@@ -58,10 +58,10 @@ namespace WiDataCache
         public static string DoHttpRequest(string strHttpUrl)
         {
             string strContent;
-            XmlDocument htmlDoc = new XmlDocument();
+            XmlDocument xmlDoc = new XmlDocument();
             // With no resolver, the loader does not fetch external DTDs or entities named in the
             // reply.
-            htmlDoc.XmlResolver = null;
+            xmlDoc.XmlResolver = null;
 
             Uri objUrl = new Uri(strHttpUrl);
             System.Net.HttpWebRequest httpRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(objUrl);
@@ -82,8 +82,8 @@ namespace WiDataCache
             {
                 httpResponse = (System.Net.HttpWebResponse)httpRequest.GetResponse();
                 System.IO.Stream stm = httpResponse.GetResponseStream();
-                htmlDoc.Load(stm);
-                strContent = htmlDoc.OuterXml;
+                xmlDoc.Load(stm);
+                strContent = xmlDoc.OuterXml;
             }
             catch (System.Net.WebException e)
             {
