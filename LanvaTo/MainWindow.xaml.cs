@@ -154,7 +154,7 @@ namespace LanvaTo
 
         public Window GetInteractWindow()
         {
-            return interactWin as Window;
+            return interactWin;
         }
 
         #region EMarkerLayer
@@ -303,7 +303,7 @@ namespace LanvaTo
             if (this.emarkerLayer != null)
             {
                 int nRecStatus = this.emarkerLayer.GetRecStatus();
-                if (nRecStatus != 0)
+                if (nRecStatus != (int)IxvoZo.Modules.Classes.RecStatus.Rec_Normal)
                 {
                     this.emarkerLayer.PauseScreenRec(); // pause recording on screen
                     // Recording is paused before the question so nothing is captured while the
@@ -314,7 +314,7 @@ namespace LanvaTo
                         e.Cancel = true;
                         // Only status 1 is resumed after a cancelled quit; any other nonzero
                         // status stays paused as it was.
-                        if (nRecStatus == 1)
+                        if (nRecStatus == (int)IxvoZo.Modules.Classes.RecStatus.Rec_Doing)
                         {
                             this.emarkerLayer.ResumeScreenRec(); // Resume recording on screen
                         }
