@@ -174,35 +174,35 @@ namespace LanvaTo
         /// Clamps a horizontal move so the element stays within 0..screen_w. Example: X 1850, width
         /// 100, tranX 50 on a 1920-wide screen gives 1920 - 1850 - 100 = -30.
         /// </summary>
-        private double CheckElementAlignVer(UIElement element, double tranX, Point currPos, double v_width)
+        private double CheckElementAlignHor(UIElement element, double tranX, Point currPos, double v_width)
         {
-            double v_v_x = tranX;
+            double validTranX = tranX;
             if (currPos.X + tranX < 0)
             {
-                v_v_x = -currPos.X;
+                validTranX = -currPos.X;
             }
             else if (currPos.X + v_width + tranX > screen_w)
             {
-                v_v_x = (screen_w - currPos.X - v_width);
+                validTranX = (screen_w - currPos.X - v_width);
             }
-            return v_v_x;
+            return validTranX;
         }
 
         /// <summary>
-        /// Vertical counterpart of CheckElementAlignVer, clamping to 0..screen_h.
+        /// Vertical counterpart of CheckElementAlignHor, clamping to 0..screen_h.
         /// </summary>
-        private double CheckElementAlignHor(UIElement element, double tranY, Point currPos, double v_height)
+        private double CheckElementAlignVer(UIElement element, double tranY, Point currPos, double v_height)
         {
-            double v_v_y = tranY;
+            double validTranY = tranY;
             if (currPos.Y + tranY < 0)
             {
-                v_v_y = -currPos.Y;
+                validTranY = -currPos.Y;
             }
             else if (currPos.Y + v_height + tranY > screen_h)
             {
-                v_v_y = (screen_h - currPos.Y - v_height);
+                validTranY = (screen_h - currPos.Y - v_height);
             }
-            return v_v_y;
+            return validTranY;
         }
 
 
