@@ -212,18 +212,13 @@ namespace LanvaTo
         /// </summary>
         private bool OnDoManipulationMatrix(FrameworkElement element, ManipulationDelta delta)
         {
-            bool ret = true;
             Point p1 = GetObjScreenPos(element);
-            double v_width = element.ActualWidth;
-            double v_height = element.ActualHeight;
             MatrixTransform transform = element.RenderTransform as MatrixTransform;
             Matrix localmatrix = transform.Matrix;
 
-            double v_tran_x = delta.Translation.X;
-            double v_tran_y = delta.Translation.Y;
             localmatrix.Translate(delta.Translation.X, delta.Translation.Y);
             element.RenderTransform = new MatrixTransform(localmatrix);
-            return ret;
+            return true;
         }
 
         private void idMainLayout_ManipulationDelta(object sender, ManipulationDeltaEventArgs e)
@@ -268,20 +263,17 @@ namespace LanvaTo
 
         private bool CheckFirstSameSide(Point p1, Point p2, Point p3, Point point)
         {
-            Point point1 = p1, point2 = p2, point3 = p3;
-            return CheckPointSameSide(point1, point2, point3, point);
+            return CheckPointSameSide(p1, p2, p3, point);
         }
 
         private bool CheckSecondSameSide(Point p2, Point p3, Point p1, Point point)
         {
-            Point point1 = p2, point2 = p3, point3 = p1;
-            return CheckPointSameSide(point1, point2, point3, point);
+            return CheckPointSameSide(p2, p3, p1, point);
         }
 
         private bool CheckThirdSameSide(Point p3, Point p1, Point p2, Point point)
         {
-            Point point1 = p3, point2 = p1, point3 = p2;
-            return CheckPointSameSide(point1, point2, point3, point);
+            return CheckPointSameSide(p3, p1, p2, point);
         }
 
         /// <summary>
@@ -320,8 +312,7 @@ namespace LanvaTo
             {
                 tmp_y = screen_h;
             }
-            Point ret = new Point(tmp_x, tmp_y);
-            return ret;
+            return new Point(tmp_x, tmp_y);
         }
 
         /// <summary>
@@ -346,26 +337,22 @@ namespace LanvaTo
 
         private bool CheckIsLeftArea(Point p4, Point p1, Point p5, Point pPoint)
         {
-            Point Point_Left=p4, Point_Top=p1, Point_Center=p5;
-            return CheckInTriangle(Point_Left, Point_Top, Point_Center, pPoint);
+            return CheckInTriangle(p4, p1, p5, pPoint);
         }
 
         private bool CheckIsTopArea(Point p1, Point p2, Point p5, Point pPoint)
         {
-            Point Point_Top = p1, Point_Right = p2, Point_Center = p5;
-            return CheckInTriangle(Point_Top, Point_Right, Point_Center, pPoint);
+            return CheckInTriangle(p1, p2, p5, pPoint);
         }
 
         private bool CheckIsRightArea(Point p2, Point p3, Point p5, Point pPoint)
         {
-            Point Point_Right = p2, Point_Bottom = p3, Point_Center = p5;
-            return CheckInTriangle(Point_Right, Point_Bottom, Point_Center, pPoint);
+            return CheckInTriangle(p2, p3, p5, pPoint);
         }
 
         private bool CheckIsBottomArea(Point p3, Point p4, Point p5, Point pPoint)
         {
-            Point Point_Bottom = p3, Point_Left = p4, Point_Center = p5;
-            return CheckInTriangle(Point_Bottom, Point_Left, Point_Center, pPoint);
+            return CheckInTriangle(p3, p4, p5, pPoint);
         }
 
         /// <summary>
@@ -436,9 +423,9 @@ namespace LanvaTo
             double v_width = element.ActualWidth;
             double v_height = element.ActualHeight;
             Point currPos = new Point(p1.X, p1.Y);
-            AppbarAlignmentType ret = DoJudgeMainKeyAlign(element);
+            AppbarAlignmentType edge = DoJudgeMainKeyAlign(element);
             double tranX = 0, tranY = 0;
-            switch (ret)
+            switch (edge)
             {
                 case AppbarAlignmentType.TOP:
                     tranX = GetValidTranslateHor(currPos, 0, v_width);
@@ -539,8 +526,7 @@ namespace LanvaTo
                 target = this;
             }
             GeneralTransform gf = control.TransformToAncestor(target);
-            Point p1 = gf.Transform(new Point(offsetX, offsetY));
-            return p1;
+            return gf.Transform(new Point(offsetX, offsetY));
         }
 
         /// <summary>
