@@ -492,7 +492,7 @@ namespace LanvaTo
         /// </summary>
         void studentScore_SelectStudentEvent(object sender, CustomRoutedEventArgs<CStudentInfo> e)
         {
-            CStudentInfo student = e.param as CStudentInfo;
+            CStudentInfo student = e.param;
             studentScoreDetail = new StudentScoreDetails(student);
             studentScoreDetail.CloseEvent += studentScoreDetail_CloseEvent;
             idGrid.Children.Add(studentScoreDetail);
@@ -595,7 +595,7 @@ namespace LanvaTo
         }
         void materials_SelectMaterialEvent(object sender, CustomRoutedEventArgs<CMaterialInfo> e)
         {
-            CMaterialInfo mats = e.param as CMaterialInfo;
+            CMaterialInfo mats = e.param;
             if (materialDetail == null)
             {
                 materialDetail = new MaterialDetail(mats);
@@ -785,15 +785,14 @@ namespace LanvaTo
             saveDlg.OverwritePrompt = true;
             // The default file name is the subject followed by the minute stamp, for example
             // Math202403051402.
-            string fname = CDataProvider.strSubject + string.Format("{0:yyyyMMddHHmm}", DateTime.Now);
-            saveDlg.FileName = fname;
+            saveDlg.FileName = CDataProvider.strSubject + string.Format("{0:yyyyMMddHHmm}", DateTime.Now);
 
             if (saveDlg.ShowDialog(this) == true)
             {
                 // The copy runs off the UI thread so a large recording does not freeze the
                 // overlay. The message, the deletion of the source file and the window restore are
                 // marshalled back through the dispatcher.
-                ThreadStart start1 = new ThreadStart(
+                ThreadStart copyRecording = new ThreadStart(
                     () =>
                     {
                         Exception copyError = null;
@@ -825,7 +824,7 @@ namespace LanvaTo
                     }
                 );
 
-                Thread th = new Thread(start1);
+                Thread th = new Thread(copyRecording);
                 th.Start();
             }
             else
@@ -860,8 +859,7 @@ namespace LanvaTo
                             saveDlg.Filter = "JPEG Files (*.jpg;*.jpeg)|*.jpg;*.jpeg";
                             saveDlg.DefaultExt = ".jpg";
                             saveDlg.OverwritePrompt = true;
-                            string fname = CDataProvider.strSubject + string.Format("{0:yyyyMMddHHmm}", DateTime.Now);
-                            saveDlg.FileName = fname;
+                            saveDlg.FileName = CDataProvider.strSubject + string.Format("{0:yyyyMMddHHmm}", DateTime.Now);
 
                             if (saveDlg.ShowDialog(this) == true)
                             {
@@ -1051,8 +1049,7 @@ namespace LanvaTo
         void setServer_SetServerOKEvent(object sender, CustomRoutedEventArgs<string> e)
         {
             // The new server is stored before the cancel path runs, so the rebuilt Login uses it.
-            string strIp = e.param;
-            CDataProvider.strServer = strIp;
+            CDataProvider.strServer = e.param;
             this.setServer_CancelEvent(null, null);
         }
         private void InitialLogin()
