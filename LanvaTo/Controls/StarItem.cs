@@ -19,11 +19,11 @@ namespace LanvaTo.Controls
         /// <summary>
         /// The icons are drawn once here, so different counts need a new StarItem.
         /// </summary>
-        public StarItem(int di, int go, int sun, int moon, int star)
+        public StarItem(int diamond, int golden, int sun, int moon, int star)
         {
             _children = new VisualCollection(this);
 
-            _children.Add(CreateDrawingVisual(di, go, sun, moon, star));
+            _children.Add(CreateDrawingVisual(diamond, golden, sun, moon, star));
         }
 
         /// <summary>

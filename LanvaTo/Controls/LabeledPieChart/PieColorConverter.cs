@@ -15,9 +15,9 @@ namespace LanvaTo.Controls.LabeledPieChart
       ResourceDictionaryCollection chartColors = parameter as ResourceDictionaryCollection;
       // Value is a slice index and the parameter must be a ResourceDictionaryCollection. The
       // modulo wraps the palette, so index 7 with 5 palettes uses entry 2.
-      int count = (int)value;
+      int index = (int)value;
 
-      return chartColors[count % chartColors.Count][ "Background" ];
+      return chartColors[index % chartColors.Count][ "Background" ];
     }
 
     public object ConvertBack( object value, Type targetType, object parameter, CultureInfo culture )

@@ -53,7 +53,7 @@ namespace LanvaTo.Controls.NineListView
         /// </summary>
         private static void CDVPageSizeChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            CDynamicView CDV = (CDynamicView)sender as CDynamicView;
+            CDynamicView CDV = (CDynamicView)sender;
         }
 
 
@@ -80,7 +80,7 @@ namespace LanvaTo.Controls.NineListView
         /// </summary>
         private static void CDVRowsChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            CDynamicView CDV = (CDynamicView)sender as CDynamicView;
+            CDynamicView CDV = (CDynamicView)sender;
         }
 
 
@@ -105,7 +105,7 @@ namespace LanvaTo.Controls.NineListView
         }
         private static void CDVItemWidthChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            CDynamicView CDV = (CDynamicView)sender as CDynamicView;
+            CDynamicView CDV = (CDynamicView)sender;
         }
 
 
@@ -129,7 +129,7 @@ namespace LanvaTo.Controls.NineListView
         }
         private static void CDVItemHeightChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            CDynamicView CDV = (CDynamicView)sender as CDynamicView;
+            CDynamicView CDV = (CDynamicView)sender;
         }
 
 
@@ -153,7 +153,7 @@ namespace LanvaTo.Controls.NineListView
         }
         private static void CDVIconHeightChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            CDynamicView CDV = (CDynamicView)sender as CDynamicView;
+            CDynamicView CDV = (CDynamicView)sender;
         }
 
 
@@ -180,7 +180,7 @@ namespace LanvaTo.Controls.NineListView
 
         private static void CDVHomeItemWidthChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            CDynamicView CDV = (CDynamicView)sender as CDynamicView;
+            CDynamicView CDV = (CDynamicView)sender;
         }
 
 
@@ -204,7 +204,7 @@ namespace LanvaTo.Controls.NineListView
         }
         private static void CDVHomeItemHeightChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            CDynamicView CDV = (CDynamicView)sender as CDynamicView;
+            CDynamicView CDV = (CDynamicView)sender;
         }
 
         // Using a DependencyProperty as the backing store for CDVHomeIconHeight.  This enables animation, styling, binding, etc...
@@ -227,7 +227,7 @@ namespace LanvaTo.Controls.NineListView
         }
         private static void CDVHomeIconHeightChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            CDynamicView CDV = (CDynamicView)sender as CDynamicView;
+            CDynamicView CDV = (CDynamicView)sender;
         }
 
 
@@ -254,7 +254,7 @@ namespace LanvaTo.Controls.NineListView
         /// </summary>
         private static void CDVModuleFilePathChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            CDynamicView CDV = (CDynamicView)sender as CDynamicView;
+            CDynamicView CDV = (CDynamicView)sender;
             CDV.moduleDataList = new CDViewCollection(CDV.CDVModuleFilePath, CDV.CDVPageSize,
                 CDV.CDVItemWidth, CDV.CDVItemHeight, CDV.CDVIconHeight, 15,
                 CDV.CDVHomeItemWidth, CDV.CDVHomeItemHeight, CDV.CDVHomeIconHeight, "");
