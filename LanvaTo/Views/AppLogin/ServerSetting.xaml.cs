@@ -62,9 +62,9 @@ namespace LanvaTo.Views.AppLogin
             Classes.CommonData.CloseKeyboardWindow();
 
             InteractWindow.showProgressRing(idMain);
-            string ssTemp = idTextBox.Text;
-            string srtHttp = ssTemp.Length >= 4 ? ssTemp.Substring(0, 4) : ssTemp;
-            if (String.Compare(srtHttp, @"http", true) != 0)
+            string strInput = idTextBox.Text;
+            string strPrefix = strInput.Length >= 4 ? strInput.Substring(0, 4) : strInput;
+            if (String.Compare(strPrefix, @"http", true) != 0)
             {
                 strServer = "http://" + idTextBox.Text;
             }
