@@ -63,11 +63,11 @@ namespace LanvaTo.Views.Score
 
             for (int i = 0; i < groupCollection.Count; i++)
             {
-                CGroupInfo str = groupCollection.ElementAt(i);
+                CGroupInfo groupInfo = groupCollection.ElementAt(i);
 
-                for (int j = 0; j < str.studentList.Count; j++)
+                for (int j = 0; j < groupInfo.studentList.Count; j++)
                 {
-                    CStudentInfo stu = str.studentList.ElementAt(j);
+                    CStudentInfo stu = groupInfo.studentList.ElementAt(j);
                     int sid = Convert.ToInt32(stu.id);
                     if ((nID + 1) == sid)
                     {
