@@ -218,15 +218,15 @@ namespace LanvaTo.Views.TouchContainer
 
         private Point GetScreenPositon(FrameworkElement element, UIElement parent = null)
         {
-            UIElement door = parent;
-            if (door == null)
+            UIElement ancestor = parent;
+            if (ancestor == null)
             {
-                door = this;
+                ancestor = this;
             }
             // 为了解决滑鼠滑未同步的问题
-            GeneralTransform gtf = element.TransformToAncestor(door);
+            GeneralTransform gtf = element.TransformToAncestor(ancestor);
             //点在父容器内的位置为直的坐标+偏移的坐标
-            Point effence = gtf.Transform(new Point(0, 0));
+            Point position = gtf.Transform(new Point(0, 0));
             // Needs a MatrixTransform on the element, because its M11 and M22 scale the size.
             MatrixTransform tranform = element.RenderTransform as MatrixTransform;
 
@@ -235,38 +235,38 @@ namespace LanvaTo.Views.TouchContainer
             double offsetY = element.ActualHeight * tranform.Matrix.M22;
             // Returns the centre, which is the top-left corner plus half the scaled size. A
             // 200-wide element at scale 1 with its left edge at -150 has its centre at -50.
-            effence.X = effence.X + offsetX / 2;
-            effence.Y = effence.Y + offsetY / 2;
-            return effence;
+            position.X = position.X + offsetX / 2;
+            position.Y = position.Y + offsetY / 2;
+            return position;
         }
 
         private void CheckTranlate(FrameworkElement element)
         {
             double moveX = 0;
             double moveY = 0;
-            Point effence = GetScreenPositon(element, this);
+            Point center = GetScreenPositon(element, this);
             // Only the centre is kept inside the bounds, so up to half of the element can hang off
             // an edge. A centre at -50 is moved right by 50.
-            if (effence.X < 0)
+            if (center.X < 0)
             {
                 //超出左边
-                moveX = -effence.X;
+                moveX = -center.X;
             }
-            else if (effence.X > Screen_W)
+            else if (center.X > Screen_W)
             {
                 //超出右边
-                moveX = Screen_W - effence.X;
+                moveX = Screen_W - center.X;
             }
 
-            if (effence.Y < 0)
+            if (center.Y < 0)
             {
                 //超出上边
-                moveY = -effence.Y;
+                moveY = -center.Y;
             }
-            else if (effence.Y > Screen_H)
+            else if (center.Y > Screen_H)
             {
                 //超出下边
-                moveY = Screen_H - effence.Y;
+                moveY = Screen_H - center.Y;
             }
             // The (int) casts drop any correction smaller than one unit, so 0.6 out of bounds is
             // left as it is.
