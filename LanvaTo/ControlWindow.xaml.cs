@@ -295,24 +295,24 @@ namespace LanvaTo
         /// </summary>
         private Point GetElementValidPoint(Point currPos, double v_width, double v_height)
         {
-            double tmp_x = currPos.X + v_width / 2;
-            double tmp_y = currPos.Y + v_height / 2;
-            if (tmp_x < 0)
+            double center_x = currPos.X + v_width / 2;
+            double center_y = currPos.Y + v_height / 2;
+            if (center_x < 0)
             {
-                tmp_x = 0;
-            }else if (tmp_x > screen_w)
+                center_x = 0;
+            }else if (center_x > screen_w)
             {
-                tmp_x = screen_w;
+                center_x = screen_w;
             }
-            if(tmp_y < 0)
+            if(center_y < 0)
             {
-                tmp_y = 0;
+                center_y = 0;
             }
-            else if (tmp_y > screen_h)
+            else if (center_y > screen_h)
             {
-                tmp_y = screen_h;
+                center_y = screen_h;
             }
-            return new Point(tmp_x, tmp_y);
+            return new Point(center_x, center_y);
         }
 
         /// <summary>
